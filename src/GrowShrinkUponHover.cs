@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class GrowShrinkUponHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+{
+	Vector2 size;
+	public float percentage_inrease;
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		// The scale before hover is remembered so exit restores it exactly.
+		size = gameObject.GetComponent<RectTransform>().localScale;
+		// For example, 20 makes a scale of 1 become 1.2.
+		gameObject.GetComponent<RectTransform>().localScale = size + size * percentage_inrease/100;
+	}
+    public void OnPointerExit(PointerEventData eventData)
+    {
+    	gameObject.GetComponent<RectTransform>().localScale = size;
+    }
+}
