@@ -1,0 +1,32 @@
+// The build list (scene index and name, each with the builder that makes the scene) and the
+// prefabs that the scripts load by path with Resources.Load.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ChemPlayer
+{
+    public static class Game
+    {
+        public static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>
+        {
+            ("Initialization", ShellScenes.Initialization),
+            ("WelcomeScreen", ShellScenes.WelcomeScreen),
+            ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
+            ("IsotopicDistribution", () => ShellScenes.Placeholder("Isotopic Distribution")),
+            ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
+            ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
+            ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
+            ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
+            ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
+            ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
+            ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
+            ("ImageExamples", () => ShellScenes.Placeholder("Image Examples")),
+        };
+
+        public static void RegisterPrefabs()
+        {
+            Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+// Stand-in for the Unity engine (not the engine itself): the build list of scenes, which the host
+// registers, and scene loads that replace the loaded scene's objects with a new build of a scene.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        readonly int handle;
+        internal Scene(int handle) { this.handle = handle; }
+        internal int Handle => handle;
+        public int buildIndex => SceneManager.IndexOfHandle(handle);
+        public string name => buildIndex >= 0 ? SceneManager.buildList[buildIndex].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
+        public bool isLoaded => handle == SceneManager.activeHandle;
+        public bool IsValid() => handle != 0;
+        public GameObject[] GetRootGameObjects()
+        {
+            int h = handle;
+            return PlayerLoop.LiveObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
+        }
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+        public override bool Equals(object o) => o is Scene s && s.handle == handle;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneManager
+    {
+        internal const int DontDestroyOnLoadHandle = -1;
+        internal static readonly List<(string name, Action build)> buildList = new List<(string, Action)>();
+        internal static int activeHandle;
+        static int nextHandle = 1;
+        static int activeIndex = -1;
+        static (int index, AsyncOperation op)? pending;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static int sceneCountInBuildSettings => buildList.Count;
+        public static int sceneCount => 1;
+
+        internal static int IndexOfHandle(int handle) => handle == activeHandle ? activeIndex : -1;
+        internal static void SetBuildList(IEnumerable<(string, Action)> scenes)
+        {
+            buildList.Clear(); buildList.AddRange(scenes);
+            activeHandle = 0; activeIndex = -1; pending = null; sceneLoaded = null;
+        }
+
+        public static Scene GetActiveScene() => new Scene(activeHandle);
+        public static Scene GetSceneByBuildIndex(int index) => index == activeIndex ? new Scene(activeHandle) : new Scene(0);
+        public static Scene GetSceneByName(string name) => IndexOf(name) == activeIndex && activeIndex >= 0 ? new Scene(activeHandle) : new Scene(0);
+        public static Scene GetSceneAt(int index) => new Scene(activeHandle);
+
+        static int IndexOf(string name) => buildList.FindIndex(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name));
+
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName) => LoadScene(Checked(sceneName), LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(Checked(sceneName));
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Request(sceneBuildIndex);
+
+        static int Checked(string name)
+        {
+            int i = IndexOf(name);
+            if (i < 0) Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            return i;
+        }
+
+        // A load asked for during a frame is carried out at the end of that frame.
+        static AsyncOperation Request(int index)
+        {
+            var op = new AsyncOperation();
+            if (index < 0 || index >= buildList.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded"); return op; }
+            pending = (index, op);
+            if (!PlayerLoop.inFrame) ApplyPendingLoad();
+            return op;
+        }
+
+        internal static void ApplyPendingLoad()
+        {
+            if (pending == null) return;
+            var (index, op) = pending.Value; pending = null;
+            foreach (GameObject g in PlayerLoop.LiveObjects())
+                if (g.transform.parent == null && g.sceneHandle != DontDestroyOnLoadHandle) PlayerLoop.DestroyNow(g);
+            activeHandle = nextHandle++;
+            activeIndex = index;
+            using (PlayerLoop.Defer()) buildList[index].build();
+            op.Complete();
+            sceneLoaded?.Invoke(new Scene(activeHandle), LoadSceneMode.Single);
+        }
+    }
+}
