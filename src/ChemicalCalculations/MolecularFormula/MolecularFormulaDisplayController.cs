@@ -77,8 +77,9 @@ namespace ChemicalCalculations.MolecularFormula
 		public static void CalculateMolecularWeight (MolecularFormula<T> Formula, Text text_field, Text molecular_weight_text_field = null)
 		{
 			double result = Formula.GetMolecularWeight;
-			// Zero or less shows the placeholder text instead of a number.
-			text_field.text = result > 0 ? result.ToString ("G") : Empty_moleculaur_weight_text;
+			// Zero or less shows the placeholder text instead of a number; with both fields given
+			// the weight goes to the second.
+			(molecular_weight_text_field ?? text_field).text = result > 0 ? result.ToString ("G") : Empty_moleculaur_weight_text;
 		}
 	}
 }
