@@ -13,7 +13,7 @@ namespace ChemPlayer
             ("Initialization", ShellScenes.Initialization),
             ("WelcomeScreen", ShellScenes.WelcomeScreen),
             ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
-            ("IsotopicDistribution", () => ShellScenes.Placeholder("Isotopic Distribution")),
+            ("IsotopicDistribution", IsotopicDistributionScene.Build),
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
@@ -27,6 +27,7 @@ namespace ChemPlayer
         public static void RegisterPrefabs()
         {
             Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
+            Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using ChemicalCalculations;
 using ChemicalCalculations.MolecularFormula;
 using System;
+using System.Numerics;
 using MathNet.Numerics;
 using MathNet.Numerics.IntegralTransforms;
 

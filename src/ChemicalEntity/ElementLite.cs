@@ -57,8 +57,9 @@ namespace ChemicalEntity
 				return -1;
 			}
 
-			// Square root of the weighted mean of squares minus the square of the weighted mean.
-			return (Math.Sqrt (sum_squared_abundance - Math.Pow (sum_abundance, 2)));
+			// Square root of the weighted mean of squares minus the square of the weighted mean;
+			// rounding can leave the difference just below zero (one isotope), so it is kept at zero or above.
+			return (Math.Sqrt (Math.Max (0, sum_squared_abundance - Math.Pow (sum_abundance, 2))));
 		}
 	} 
 }
