@@ -17,7 +17,7 @@ namespace ChemPlayer
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
-            ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
+            ("NMRImpurities", NMRImpuritiesScene.Build),
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),

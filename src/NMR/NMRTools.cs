@@ -64,12 +64,14 @@ namespace NMR
             string pattern = @"(\-)?(\d+\.\d+)([,;(.])";
             MatchCollection match_shifts = Regex.Matches(input, pattern);
 
-            // Fallback for a single bare shift such as "1.09"; if the text has no decimal number
-            // at all, Parse throws on the empty match value.
+            // Fallback for a single bare shift such as "1.09"; a text with no decimal number at
+            // all has no shifts.
             if (match_shifts.Count == 0)
             {
                 pattern = @"(\-)?(\d+\.\d+)";
                 Match match_tre = Regex.Match(input, pattern);
+                if (!match_tre.Success)
+                    return false;
                 double? value = double.Parse(match_tre.Value, CultureInfo.InvariantCulture);
                 tempShift.Add(value);
             }

@@ -107,23 +107,17 @@ namespace NMRPanel
 
         public void RoundBracket()
         {
-            InputField input = NMRPanel.ActiveInputField;
-
-            if (input == null)
-                return;
-
             if (_POSITION == 0)
                 return;
 
 
-            // Unlike the other keys, this one edits the active input field and always appends at
-            // the end; the cursor lands inside the parentheses, before "H".
-            if (!char.IsDigit(input.text[input.text.Length - 1]))
+            // The cursor lands inside the parentheses, before "H".
+            if (!char.IsDigit(Input_Field.text[_POSITION - 1]))
                 return;
 
-            input.text = input.text + "(H)";
+            Input_Field.text = Input_Field.text.Insert(_POSITION, "(H)");
 
-            _POSITION = input.text.Length - 2;
+            _POSITION++;
         }
 
         public void InsertSymbol(string symbol)

@@ -125,13 +125,11 @@ namespace NMRPanel
                 yield break;
             }
 
-            // report is never assigned from the opened file, so this branch always reaches the
-            // error message.
             string report = null;
 
             try
             {
-                UtilityFunctions.OpenFile(path);
+                report = UtilityFunctions.OpenFile(path);
             }
             catch (Exception e)
             {
