@@ -57,15 +57,15 @@ public class IdleController : MonoBehaviour {
                 {
                     tempTimer = timer;
                 }
-                if (!warning_message_displayed_30)
+                if (warning_message_displayed_30)
                 {
                     warning_message_displayed_30 = false;
                 }
-                if (!warning_message_displayed_10)
+                if (warning_message_displayed_10)
                 {
                     warning_message_displayed_10 = false;
                 }
-                if (!warning_message_displayed_3)
+                if (warning_message_displayed_3)
                 {
                     warning_message_displayed_3 = false;
                 }
