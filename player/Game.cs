@@ -28,6 +28,8 @@ namespace ChemPlayer
         {
             Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
             Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
+            Host.RegisterPrefab("NoteCanvas/NoteCanvas", ShellScenes.NoteCanvasPrefab);
+            Host.RegisterPrefab("PopUpHelper/PopUpHelper", ShellScenes.PopUpHelperPrefab);
         }
     }
 }
