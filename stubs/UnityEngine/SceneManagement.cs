@@ -12,21 +12,24 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         readonly int handle;
-        internal Scene(int handle) { this.handle = handle; }
+        readonly int index;
+        internal Scene(int handle) : this(handle, SceneManager.IndexOfHandle(handle)) { }
+        internal Scene(int handle, int index) { this.handle = handle; this.index = index; }
         internal int Handle => handle;
-        public int buildIndex => SceneManager.IndexOfHandle(handle);
-        public string name => buildIndex >= 0 ? SceneManager.buildList[buildIndex].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
-        public bool isLoaded => handle == SceneManager.activeHandle;
+        public int buildIndex => index;
+        /// <summary>The build list's name; as in the editor's build settings, it is known for a scene not loaded too.</summary>
+        public string name => index >= 0 && index < SceneManager.buildList.Count ? SceneManager.buildList[index].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
+        public bool isLoaded => handle != 0 && handle == SceneManager.activeHandle;
         public bool IsValid() => handle != 0;
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
             return PlayerLoop.LiveObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-        public override bool Equals(object o) => o is Scene s && s.handle == handle;
-        public override int GetHashCode() => handle;
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle && a.index == b.index;
+        public static bool operator !=(Scene a, Scene b) => !(a == b);
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => handle * 31 + index;
     }
 
     public static class SceneManager
@@ -50,8 +53,8 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => new Scene(activeHandle);
-        public static Scene GetSceneByBuildIndex(int index) => index == activeIndex ? new Scene(activeHandle) : new Scene(0);
-        public static Scene GetSceneByName(string name) => IndexOf(name) == activeIndex && activeIndex >= 0 ? new Scene(activeHandle) : new Scene(0);
+        public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex ? activeHandle : 0, index);
+        public static Scene GetSceneByName(string name) { int i = IndexOf(name); return new Scene(i == activeIndex && i >= 0 ? activeHandle : 0, i); }
         public static Scene GetSceneAt(int index) => new Scene(activeHandle);
 
         static int IndexOf(string name) => buildList.FindIndex(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name));
