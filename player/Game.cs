@@ -21,7 +21,7 @@ namespace ChemPlayer
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
-            ("ImageExamples", () => ShellScenes.Placeholder("Image Examples")),
+            ("ImageExamples", ImageExamplesScene.Build),
         };
 
         public static void RegisterPrefabs()

@@ -36,16 +36,16 @@ public class BicubicInterpolation
         double[,] output = new double[desired_width, desired_height];
         for (int y = 0; y < desired_height; y++)
         {
-            // The -0.5 offset aligns pixel centres. Casting to int truncates toward zero, so v =
-            // -0.5 gives cy = 0 and dy = -0.5.
-            double v = y * ratioHeight - 0.5;
-            int cy = (int)v;
+            // The +0.5 and -0.5 offsets align pixel centres, so a same-size resample reads each
+            // sample exactly. Flooring keeps dy in 0..1 when v is negative near the edge.
+            double v = (y + 0.5) * ratioHeight - 0.5;
+            int cy = (int)Math.Floor(v);
             double dy = v - cy;
 
             for (int x = 0; x < desired_width; x++)
             {
-                double u = x * ratioWidth - 0.5;
-                int cx = (int)u;
+                double u = (x + 0.5) * ratioWidth - 0.5;
+                int cx = (int)Math.Floor(u);
                 double dx = u - cx;
                 double result = 0;
 
@@ -67,12 +67,8 @@ public class BicubicInterpolation
 
                         result += cardinalFactX * input[val, len];
                     }
-
-                    // Clamping to [0,1] runs after each row of taps, not only once at the end, so
-                    // partial sums are also limited.
-                    result = Math.Max(0, Math.Min(1, result));
                 }
-                output[x, y] = result;
+                output[x, y] = Math.Max(0, Math.Min(1, result));
             }
         }
         return output;
@@ -92,8 +88,8 @@ public class BicubicInterpolation
 
         for (int x = 0; x < new_length; x++)
         {
-            double u = x * ratio - 0.5;
-            int cx = (int)u;
+            double u = (x + 0.5) * ratio - 0.5;
+            int cx = (int)Math.Floor(u);
             double dx = u - cx;
             double result = 0;
 
@@ -163,9 +159,7 @@ public class BicubicInterpolation
                 index = i * width + j;
 
                 byte value = input[j, i];
-                // Color takes floats in [0,1], so byte values of 1 or more saturate to white
-                // before the conversion to Color32.
-                output[index] = new Color(value, value, value);
+                output[index] = new Color32(value, value, value, 255);
             }
 
         Texture2D result = new Texture2D(width, height);

@@ -20,9 +20,9 @@ public class Examples : MonoBehaviour
         float threshold = Threshold.OtsuFloat(texture); // Value between 0 or 1
         // Blob detection below expects a binary image, so the Otsu threshold, from 0 to 1, is
         // applied first.
-        texture = texture.Binerize(threshold, save: false); // Grabs our binerized image, required to be binary!
+        texture = texture.Binerize(threshold, generate_mipmaps: false); // Grabs our binerized image, required to be binary!
 
-        BlobDetector blobDetector = new BlobDetector(texture, fillThreshold: 0.5f); // Amount of the shape that must be filled in, in this case 50%, 
+        BlobDetector blobDetector = new BlobDetector(texture, threshold: 0.5f); // Points with a grey value up to 50% (the black ones) make the blobs
         blobDetector.AssignLabels(); // Will tell the labeld image to assign labels
 
         // Group of all blob results

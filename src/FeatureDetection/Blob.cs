@@ -200,10 +200,10 @@ public partial class Blob
         /// </summary>
         public Vector2 GetCenter()
         {
-            // These are half the width and height, not a position in the image: a blob spanning X
-            // 10..20 and Y 40..50 gives (5, 5). Integer division drops the half, so a width of 5
-            // gives 2.
-            return new Vector2(this.GetWidth() / 2, this.GetHeight() / 2);
+            // The middle of the bounding rectangle: a blob spanning X 10..20 and Y 40..50 gives
+            // (15, 45).
+            GetBoundingRectangle(out BlobPoint minXY, out BlobPoint maxXY);
+            return new Vector2((minXY.X + maxXY.X) / 2f, (minXY.Y + maxXY.Y) / 2f);
         }
 
         /// <summary>

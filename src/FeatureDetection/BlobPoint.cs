@@ -115,7 +115,7 @@ namespace FeatureDetection
 
         #region IComparable implementation
 
-        public int CompareTo(Object obj)
+        public int CompareTo(object obj)
         {
             BlobPoint b = (BlobPoint)obj;
 
