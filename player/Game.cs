@@ -12,7 +12,7 @@ namespace ChemPlayer
         {
             ("Initialization", ShellScenes.Initialization),
             ("WelcomeScreen", ShellScenes.WelcomeScreen),
-            ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
+            ("PeriodicTable", PeriodicTableScene.Build),
             ("IsotopicDistribution", () => ShellScenes.Placeholder("Isotopic Distribution")),
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
