@@ -101,6 +101,7 @@ namespace UnityEngine
                 clone = CloneHierarchy(source, map);
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
+                foreach (var copy in map.Values.OfType<Component>()) PlayerLoop.ComponentAdded(copy);
                 clone.name = source.name + "(Clone)";
                 Transform t = clone.transform;
                 if (parent != null) t.SetParent(parent, worldStays);
