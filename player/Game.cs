@@ -27,6 +27,7 @@ namespace ChemPlayer
         public static void RegisterPrefabs()
         {
             Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
+            Host.RegisterPrefab("AndroidFileBrowser/AFBPanel", FileBrowserPrefab.Build);
         }
     }
 }

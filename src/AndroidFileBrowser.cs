@@ -264,7 +264,8 @@ public class AndroidFileBrowser : MonoBehaviour {
         var xPos = ScrollViewContent.GetComponent<RectTransform>().anchoredPosition.x;
         ScrollViewContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(xPos, 0f);
 
-        //Tiles are reordered every time they get loaded
+        //Tiles are reordered every time they get loaded, keeping the direction
+        previous_sort = -1;
         SortFiles(sort_by);
     }
 
@@ -360,8 +361,6 @@ public class AndroidFileBrowser : MonoBehaviour {
             Objects[i].transform.SetSiblingIndex(i);
         }
         
-        // Recording the category here makes the next UpdateView, which calls SortFiles with the
-        // same category, flip the direction again.
         previous_sort = sort_by;
     }
 
@@ -525,7 +524,7 @@ public class AndroidFileBrowser : MonoBehaviour {
         SaveSortingData();
         AndroidFileBrowserOpener.ReturnPath = null;
         AndroidFileBrowserOpener.FileParentFolder = null;
-        AndroidFileBrowserOpener.hasReturnValue = false;
+        AndroidFileBrowserOpener.hasReturnValue = true;
         Destroy(AndroidFileBrowserOpener.ModalWindow);
     }
 }

@@ -35,8 +35,8 @@ public class AndroidFileBrowserOpener{
         ModalWindow = panelGO;
         AndroidFileBrowser fileBrowser = panelGO.GetComponent<AndroidFileBrowser>();
         fileBrowser.Initialize(startDirectory);
-        // The coroutine ends once a file is picked; owner can yield on it to wait. Close never
-        // sets hasReturnValue, so closing without a pick never ends it.
+        // The coroutine ends once a file is picked or the browser is closed; owner can yield on
+        // it to wait.
         coroutine=owner.StartCoroutine(StallClosure());
     }
 

@@ -45,6 +45,18 @@ namespace Tests
             return this;
         }
 
+        /// <summary>Starts afresh with one scene, made by the given builder: for the parts that
+        /// screens share (the keyboards, the file browser), tried before a screen uses them.</summary>
+        public Session Build(Action scene)
+        {
+            Host.Reset();
+            Host.SetBuildList(new[] { ("Scene", scene) });
+            Game.RegisterPrefabs();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            Host.RunFrame();
+            return this;
+        }
+
         public void Dispose()
         {
             Host.Reset();

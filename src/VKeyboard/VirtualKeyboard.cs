@@ -296,9 +296,11 @@ namespace VKeyboard
             }
 
             OnAccept();
+            // Closing clears returnTypeString, so the mode is read first.
+            var toString = returnTypeString;
             // Closing fires Disabled and clears the field before the callback runs.
             CloseVirtualKeyboard();
-            if (returnTypeString)
+            if (toString)
                 RunThisMethodString(_returnString);
             else if (returnTypeObject)
                 RunThisMethodObject(_returnFloat, container);
