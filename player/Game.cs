@@ -30,6 +30,7 @@ namespace ChemPlayer
             Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
             Host.RegisterPrefab("NoteCanvas/NoteCanvas", ShellScenes.NoteCanvasPrefab);
             Host.RegisterPrefab("PopUpHelper/PopUpHelper", ShellScenes.PopUpHelperPrefab);
+            Host.RegisterPrefab("AndroidFileBrowser/AFBPanel", FileBrowserPrefab.Build);
         }
     }
 }
