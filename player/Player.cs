@@ -36,6 +36,7 @@ namespace ChemPlayer
             if (line.Length == 0 || line.StartsWith("#")) return !Quit;
             string[] words = line.Split(new[] { ' ' }, 2);
             string cmd = words[0], rest = words.Length > 1 ? words[1].Trim() : "";
+            var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
             try
             {
                 switch (cmd)
@@ -98,6 +99,8 @@ namespace ChemPlayer
                 // what a tap or typing sets off and does not catch, Unity logs; the program goes on
                 output.WriteLine("exception: " + ex);
             }
+            // a newly loaded scene is shown as after its first frame, when its scripts have started
+            if (!Quit && UnityEngine.SceneManagement.SceneManager.GetActiveScene() != scene) Host.RunFrame();
             if (Quit) output.WriteLine("the application has quit");
             return !Quit;
         }
