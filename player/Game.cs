@@ -12,7 +12,7 @@ namespace ChemPlayer
         {
             ("Initialization", ShellScenes.Initialization),
             ("WelcomeScreen", ShellScenes.WelcomeScreen),
-            ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
+            ("PeriodicTable", PeriodicTableScene.Build),
             ("IsotopicDistribution", IsotopicDistributionScene.Build),
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
@@ -21,13 +21,16 @@ namespace ChemPlayer
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
-            ("ImageExamples", () => ShellScenes.Placeholder("Image Examples")),
+            ("ImageExamples", ImageExamplesScene.Build),
         };
 
         public static void RegisterPrefabs()
         {
             Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
             Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
+            Host.RegisterPrefab("NoteCanvas/NoteCanvas", ShellScenes.NoteCanvasPrefab);
+            Host.RegisterPrefab("PopUpHelper/PopUpHelper", ShellScenes.PopUpHelperPrefab);
+            Host.RegisterPrefab("AndroidFileBrowser/AFBPanel", FileBrowserPrefab.Build);
         }
     }
 }
