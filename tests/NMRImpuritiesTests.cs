@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,26 @@ namespace Tests
             Assert.Contains("[input \"1.26(2H)[1.0]\"]", s.Show(A + "NMRStringInputField"));
             Assert.Contains("\"impurity at 1.26 ppm may be:\\ngrease (hydrocarbon, per CH2 unit)\"", s.Show(A + "Results"));
             Assert.False(s.Find(A + "NMRKeyboard/MainPanel").activeInHierarchy);
+        }
+
+        [Fact]
+        public void ReportFromTextFileWithValuesTypedOnKeyboardIsSearched()
+        {
+            using var s = Open(true);
+            File.WriteAllText(Path.Combine(s.DataPath, "report.txt"), "1H NMR δ 1.09 (t, J = 7.0 Hz, 3H) [1.1], 7.00 (s, 1H)[2.2]");
+            string gone = Path.Combine(s.DataPath, "gone.txt");
+            File.WriteAllText(gone, "5.76 (s, 2H)[1.0]");
+            const string V = "click Canvas/VirtualKeyboard/Panel/";
+            s.Run("click " + A + "Compound/MolecularWeight", V + "Keys/3", V + "Keys/0", V + "Keys/0", V + "Accept",
+                "click " + A + "Compound/Protons", V + "Keys/2", V + "Accept",
+                "click " + A + "Compound/Integral", V + "Keys/2", V + "Keys/.", V + "Keys/2", V + "Accept");
+            s.Run(B + "LoadFile", "click Canvas/AFBPanel(Clone)/Files/Viewport/Content/report.txt", "wait 0.02");
+            Assert.Contains("\"impurity at 1.09 ppm may be:\\ndiethyl ether\\nwt %: 7.609, mol %: 25\"", s.Show(A + "Results"));
+            // A file that is gone by the time it is opened.
+            s.Run(B + "LoadFile");
+            File.Delete(gone);
+            s.Run("click Canvas/AFBPanel(Clone)/Files/Viewport/Content/gone.txt", "wait 0.02");
+            Assert.Contains("\"Error while opening the file!\"", s.Show(Msg));
         }
 
         [Fact]

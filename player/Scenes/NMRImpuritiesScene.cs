@@ -30,6 +30,8 @@ namespace ChemPlayer
             swap.Caption = button.GetComponentInChildren<Text>();
             button.onClick.AddPersistentListener(Ui.M(swap, "Swap"));
             advanced.SetActive(false);
+            // The compound's values are typed on the on-screen keyboard.
+            KeyboardBuilders.VirtualKeyboard(c);
             Ui.BackKey(c);
         }
 
@@ -74,7 +76,7 @@ namespace ChemPlayer
             panel.NMRSolventCaptionText = Ui.Text(v, "NMRSolventCaptionText", "", 400, 30);
             panel.NMRStringInputField = Ui.Input(v, "NMRStringInputField", "1H NMR report", 1200, 100);
 
-            // Each compound field: a tap makes it the active field, highlights it and types into it.
+            // Each compound field: a tap makes it the active field, highlights it and opens the keyboard for it.
             Transform compound = Ui.Node("Compound", v, 1200, 60).transform;
             panel.CompoundsMolecularWeight = CompoundField(compound, panel, "MolecularWeight", "Molecular weight [g/mol]", "CompoundsMolecularWeight");
             panel.CompoundsProtons = CompoundField(compound, panel, "Protons", "Number of protons", "CompoundsProtons");
@@ -109,6 +111,7 @@ namespace ChemPlayer
             InputField input = Ui.Input(row.transform, field, caption);
             row.onClick.AddPersistentListener(Ui.M(panel, "SetActiveInputField"), input);
             row.onClick.AddPersistentListener(Ui.M(panel, "SetActiveInputFieldCaption"), caption);
+            row.onClick.AddPersistentListener(Ui.M(panel, "OpenVirtualKeyboard"));
             NMRChangeActiveInput active = row.gameObject.AddComponent<NMRChangeActiveInput>();
             active.ActivateThisInputField = input;
             active.ActivatedColour = new Color(1f, 0.9f, 0.5f);
