@@ -331,8 +331,8 @@ namespace CalculationPanel
                     break;
                 case Calculations.VolumeFromMassAndConcentration:
                     CalculationArraySetUp(0, 6, 3, 1);
-                    SetRightPanelButtons(titles[0], titles[7], titles[5]);
-                    SetResultGroupNames(titles[0], titles[7], titles[5]);
+                    SetRightPanelButtons(titles[0], titles[8], titles[5]);
+                    SetResultGroupNames(titles[0], titles[8], titles[5]);
                     break;
                 case Calculations.MassFromVolumeAndConcentration:
                     CalculationArraySetUp(3, 6, 1, 0);

@@ -185,7 +185,7 @@ namespace ChemicalCalculations
         /// <returns>returns VALID/INVALID flag.</returns>
         public static bool DiluteStockSolution(decimal stockC, decimal desiredC, decimal desiredV, out decimal result, decimal k1 = 1M, decimal k2 = 1M, decimal k3 = 1M)
         {
-            if (desiredV > 0 && desiredC > 0 && desiredC <= stockC && stockC > 0)
+            if (desiredV > 0 && desiredC > 0 && desiredC * k2 <= stockC * k1 && stockC > 0)
             {
                 // The denominator reduces to stockC × k1, so this is C1V1 = C2V2 solved for V1.
                 // For example, 10 mL at 1 M from a 5 M stock gives 2 mL.
