@@ -12,8 +12,8 @@ namespace ChemPlayer
         {
             ("Initialization", ShellScenes.Initialization),
             ("WelcomeScreen", ShellScenes.WelcomeScreen),
-            ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
-            ("IsotopicDistribution", () => ShellScenes.Placeholder("Isotopic Distribution")),
+            ("PeriodicTable", PeriodicTableScene.Build),
+            ("IsotopicDistribution", IsotopicDistributionScene.Build),
             ("ChemicalConversions", ChemicalConversionsScene.Build),
             ("AcidsBases", AcidsBasesScene.Build),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
@@ -21,12 +21,16 @@ namespace ChemPlayer
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
-            ("ImageExamples", () => ShellScenes.Placeholder("Image Examples")),
+            ("ImageExamples", ImageExamplesScene.Build),
         };
 
         public static void RegisterPrefabs()
         {
             Host.RegisterPrefab("ModalWindow/ModalWindow", ShellScenes.ModalWindowPrefab);
+            Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
+            Host.RegisterPrefab("NoteCanvas/NoteCanvas", ShellScenes.NoteCanvasPrefab);
+            Host.RegisterPrefab("PopUpHelper/PopUpHelper", ShellScenes.PopUpHelperPrefab);
+            Host.RegisterPrefab("AndroidFileBrowser/AFBPanel", FileBrowserPrefab.Build);
         }
     }
 }
