@@ -1,5 +1,6 @@
 // Builder of the ChemicalConversions scene: the calculation list, the input-type (prefix) buttons,
-// the right-panel input buttons, the inputs with their labels and the result, with the controller.
+// the right-panel input buttons, the inputs with their labels and the result, with the controller,
+// and the on-screen keyboard that the prefix buttons open.
 using System.Collections.Generic;
 using CalculationPanel;
 using UnityEngine;
@@ -60,6 +61,7 @@ namespace ChemPlayer
 
             Ui.Button(c, "UpdateResult", "Result prefix", Ui.M(cc, "UpdateResult"));
             Ui.Button(c, "Clean", "Clean", Ui.M(cc, "Clean"));
+            KeyboardBuilders.VirtualKeyboard(c);
             Ui.BackKey(c);
         }
 
