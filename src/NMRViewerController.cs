@@ -120,7 +120,7 @@ public class NMRViewerController : MonoBehaviour
 			}
 		} 
 		catch (System.Exception e) {
-			ModalWindowInitializer.ShowMessage ("Not able to open acqus file./n" + e.Message, null, null);
+			ModalWindowInitializer.ShowMessage ("Not able to open acqus file.\n" + e.Message, null, null);
 			return false;
 		}
 
@@ -134,7 +134,7 @@ public class NMRViewerController : MonoBehaviour
 			}
 		} 
 		catch (Exception e) {
-			ModalWindowInitializer.ShowMessage ("Not able to open procs file./n" + e.Message, null, 5f);
+			ModalWindowInitializer.ShowMessage ("Not able to open procs file.\n" + e.Message, null, 5f);
 			return false;
 		}
 
@@ -149,7 +149,7 @@ public class NMRViewerController : MonoBehaviour
 			}
 		} 
 		catch (Exception e) {
-			ModalWindowInitializer.ShowMessage ("Not able to open parm.txt file./n" + e.Message, null, 5f);
+			ModalWindowInitializer.ShowMessage ("Not able to open parm.txt file.\n" + e.Message, null, 5f);
 			return false;
 		}
 
@@ -190,7 +190,7 @@ public class NMRViewerController : MonoBehaviour
 			DataPoints = OrignalDataPoints;
 			spectrum_loaded = true;
 		} catch (System.Exception e) {
-			ModalWindowInitializer.ShowMessage ("Not able to open 1r file./n" + e.Message, null, 5f);
+			ModalWindowInitializer.ShowMessage ("Not able to open 1r file.\n" + e.Message, null, 5f);
 			spectrum_loaded = false;
 			return false;
 		}

@@ -45,10 +45,11 @@ public class NMRViewerCrosshair : MonoBehaviour, IPointerDownHandler,IPointerUpH
 		labelOffsetY = height * 0.1f;
 		Mode = CrosshairStatus.Crosshair;
 
-		// The handler is never unsubscribed here, and the event is static, so it outlives this
-		// object.
+		// The event is static and outlives this object, so OnDestroy unsubscribes.
 		NMRViewerController.DataLoaded += OnDataLoaded;
 	}
+
+	void OnDestroy() { NMRViewerController.DataLoaded -= OnDataLoaded; }
 
 	/// <summary>
 	/// Gets the coords of first touch
@@ -86,11 +87,8 @@ public class NMRViewerCrosshair : MonoBehaviour, IPointerDownHandler,IPointerUpH
 	/// </summary>
 	private void ShowCrosshair()
 	{
-		// Read lazily, because q is set only after a file has loaded.
-		if (frequency == 0)
-		{
-			frequency = (float)ViewController.q.SFO1;
-		}
+		// Read each time, because q is set only after a file has loaded and changes with the next file.
+		frequency = (float)ViewController.q.SFO1;
 
 		//Drawing lineRenderer. Lines between [0, y]x[1, y] and [x, 0]x[x, 1]
 		float h = start_position.y / height;

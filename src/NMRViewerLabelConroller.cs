@@ -265,6 +265,12 @@ public class NMRViewerLabelConroller : MonoBehaviour {
 
 
 
+    void OnDestroy() {
+        NMRViewerController.DataZoomed -= OnUpdateView;
+        NMRViewerController.DataLoaded -= OnUpdateView;
+        NMRViewerController.ResetView -= OnUpdateView;
+    }
+
     /// <summary>
     /// Order matters here: positions must exist before they are applied, and every label is shown
     /// before the clipping pass hides the ones that do not fit.

@@ -236,6 +236,10 @@ public class NMRViewerZoomController : MonoBehaviour {
     }
 
 
+    void OnDestroy() {
+        NMRViewerController.DataLoaded -= OnDataLoaded;
+    }
+
     private void OnDataLoaded() {
 
         startIndex = 0;

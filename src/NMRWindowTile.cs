@@ -106,6 +106,10 @@ public class NMRWindowTile : MonoBehaviour {
     }
 
 
+    void OnDestroy() {
+        NMRViewerController.DataLoaded -= OnDataLoaded;
+    }
+
     private void OnDataLoaded() {
 
         if (DataPoints.Length == 0) {

@@ -140,6 +140,8 @@ public static class VectorExtensions {
 
     public static Vector2[] ReduceWidth(this Vector2[] data, int width = 4096) {
         int data_length = data.Length;
+        // Fewer points than width are kept one per bin, so the step is never zero.
+        if (data_length < width) width = data_length;
         int width_mod = width - 1;
 
         //------ ShiftValues ------
