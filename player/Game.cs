@@ -18,7 +18,7 @@ namespace ChemPlayer
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
             ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
-            ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
+            ("NMRViewer", NMRViewerScene.Build),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
             ("ImageExamples", () => ShellScenes.Placeholder("Image Examples")),
