@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -55,6 +56,8 @@ namespace ChemPlayer
                     case "touch": Host.TouchForOneFrame(new Vector2(Screen.width / 2f, Screen.height / 2f)); Host.RunFrame(); break;
                     case "click": { GameObject go = Find(rest); Host.RunFrame(() => Host.Click(go, Center(go))); break; }
                     case "tap": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Host.Click(go, new Vector2(Number(a[0]), Number(a[1])))); break; }
+                    case "press": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Press(go, Point(a))); break; }
+                    case "release": { string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries); Host.RunFrame(() => Release(Point(a))); break; }
                     case "drag": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Host.Drag(go, Center(go), new Vector2(Number(a[0]), Number(a[1])))); break; }
                     case "type":
                         {
@@ -100,6 +103,30 @@ namespace ChemPlayer
             }
             if (Quit) output.WriteLine("the application has quit");
             return !Quit;
+        }
+
+        // A press held across frames, then its release (the crosshair shows while the pointer is down).
+        GameObject pressed;
+        PointerEventData pressData;
+        void Press(GameObject go, Vector2 at)
+        {
+            Host.PointAt(go, at);
+            pressData = new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
+            pressed = ExecuteEvents.ExecuteHierarchy(go, pressData, ExecuteEvents.pointerDownHandler);
+            if (pressed == null) throw new ArgumentException(go.name + " takes no pointer press");
+        }
+        void Release(Vector2 at)
+        {
+            if (pressed == null) throw new ArgumentException("nothing is pressed");
+            Host.PointerPosition = at;
+            pressData.position = at;
+            GameObject go = pressed; pressed = null;
+            ExecuteEvents.Execute(go, pressData, ExecuteEvents.pointerUpHandler);
+        }
+        static Vector2 Point(string[] a)
+        {
+            if (a.Length < 2) throw new ArgumentException("expected X and Y");
+            return new Vector2(Number(a[a.Length - 2]), Number(a[a.Length - 1]));
         }
 
         static float Number(string s) =>
