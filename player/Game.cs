@@ -18,7 +18,7 @@ namespace ChemPlayer
             ("AcidsBases", AcidsBasesScene.Build),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
             ("NMRImpurities", NMRImpuritiesScene.Build),
-            ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
+            ("NMRViewer", NMRViewerScene.Build),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
             ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
             ("ImageExamples", ImageExamplesScene.Build),
