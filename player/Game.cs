@@ -19,8 +19,8 @@ namespace ChemPlayer
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
             ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
-            ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
-            ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
+            ("TLCReader", TLCReaderScene.Build),
+            ("TLCStains", TLCStainsScene.Build),
             ("ImageExamples", ImageExamplesScene.Build),
         };
 

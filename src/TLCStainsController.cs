@@ -418,7 +418,7 @@ public class TLCStainsController : MonoBehaviour
             // Lines beyond the count of values still get a text object, but no value controller.
             if (i >= recipeValues.Length)
             {
-                break;
+                continue;
             }
             //add new TLCSTainTextController and an original Values
             TLCStainTextController tlc = go.AddComponent<TLCStainTextController>();
@@ -454,6 +454,7 @@ public class TLCStainsController : MonoBehaviour
 
         if (m.Count == 0)
         {
+            ClearOldTextPrefabs();
             InstantiateTextPrefab(recipe.Replace(';', '\n'));
             return false;
         }

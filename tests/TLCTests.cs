@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class TLCTests
+    {
+        const string L = "LandscapeCanvas/", B = L + "Buttons/", Img = L + "SpotsSpawner/StreamObject", Tile = "Canvas/Stains/Viewport/Content/", MW = "ModalWindow(Clone)";
+
+        /// <summary>A 2x1 PNG (dark, light) as the camera's frame or a photo.</summary>
+        static string Plate(Session s)
+        {
+            var t = new Texture2D(2, 1);
+            t.SetPixel(0, 0, new Color(0.2f, 0.2f, 0.2f)); t.SetPixel(1, 0, new Color(0.8f, 0.6f, 0.4f));
+            string file = Path.Combine(s.DataPath, "plate.png");
+            File.WriteAllBytes(file, t.EncodeToPNG());
+            return file;
+        }
+        /// <summary>The screen opened from the welcome screen, with its first frame run.</summary>
+        static Session Open(string scene) { var s = new Session().Open(scene); s.Run("wait 0.02"); return s; }
+        static Texture2D Shown(Session s) => (Texture2D)s.Find(Img).GetComponent<RawImage>().texture;
+        static float Red(Session s, int x) => Shown(s).GetPixel(x, 0).r;
+        /// <summary>The camera's frames are the plate; Play starts the stream, Play again takes the picture.</summary>
+        static Session Captured()
+        {
+            var s = Open("TLCReader");
+            Environment.SetEnvironmentVariable("WEBCAM_IMAGE", Plate(s));
+            s.Run("click " + B + "Play", "click " + B + "Play", "wait 0.04");
+            return s;
+        }
+        static string Stains(Session s) => s.Show("Canvas/RecipeAdvancedGroup");
+        static void Clean(Session s) { string d = s.DataPath + "\\TLCStains"; if (Directory.Exists(d)) Directory.Delete(d, true); }
+
+        [Fact]
+        public void CameraStreamsThenTakesThePictureAndEnablesTheFilters()
+        {
+            using var s = Open("TLCReader");
+            Assert.Contains("GreyB  [button disabled]", s.Show(L + "Buttons"));
+            s.Run("click " + B + "Play");
+            Assert.True(TLCReaderController.webCamTexture.isPlaying);
+            Assert.Same(TLCReaderController.webCamTexture, s.Find(Img).GetComponent<RawImage>().texture);
+            Assert.Equal("", s.Find(L + "HelpText").GetComponent<Text>().text);
+            s.Run("click " + B + "Play", "wait 0.04");
+            Assert.False(TLCReaderController.webCamTexture.isPlaying);
+            Assert.Contains("GreyB  [button]", s.Show(L + "Buttons"));
+            Assert.True(s.Find(B + "ContrastSlider").GetComponent<Slider>().interactable);
+        }
+
+        [Fact]
+        public void FiltersChangeTheShownPictureAndResetRestoresIt()
+        {
+            using var s = Captured();
+            s.Run("click " + B + "GreyB");
+            Assert.Equal(Shown(s).GetPixel(1, 0).g, Red(s, 1), 2);
+            s.Run("click " + B + "NegB");
+            Assert.Equal(0.8f, Red(s, 0), 2);
+            s.Run("slide " + B + "ContrastSlider 50");
+            Assert.Equal(1f, Red(s, 0), 2); // (0.8 - 0.5) * 2.25 + 0.5, beyond 1
+            Assert.Contains("\"50\"", s.Show(B + "ContrastSlider"));
+            s.Run("click " + B + "ResetB");
+            Assert.Equal(0.8f, Red(s, 1), 2);
+            Assert.Contains("[slider 0 of", s.Show(B + "ContrastSlider"));
+            s.Run("click " + B + "RotateImage90");
+            Assert.Equal(90f, s.Find(Img).transform.localEulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void TapsPutSpotsWithTheirRfAndLinesKeepIt()
+        {
+            using var s = Captured();
+            // the lines lie at 20 % and 80 % of the 1080 px high screen: the area spans y 216..864
+            s.Run("tap " + Img + " 400 378", "tap " + Img + " 500 540", "tap " + Img + " 600 702");
+            Assert.Equal(new[] { "0.25", "0.50", "0.75" }, Array.ConvertAll(s.Find(L + "SpotsContainer").GetComponentsInChildren<Text>(), t => t.text));
+            s.Run("click " + L + "SpotsContainer/0.25", "wait 0.04", "drag " + L + "TopLine 0 -100");
+            Assert.True(((RectTransform)s.Find(L + "TopLine").transform).anchorMax.y < 0.8f);
+            Assert.Equal(548, ((RectTransform)s.Find(L + "SpotsContainer").transform).rect.height, 0);
+            Assert.Equal(new[] { "0.50", "0.75" }, Array.ConvertAll(s.Find(L + "SpotsContainer").GetComponentsInChildren<Text>(), t => t.text));
+            // a drag moves the photo and places no spot
+            s.Run("drag " + Img + " 50 20");
+            Assert.Equal(new Vector2(50, 20), ((RectTransform)s.Find(Img).transform).anchoredPosition);
+            Assert.Equal(2, s.Find(L + "SpotsContainer").transform.childCount);
+        }
+
+        [Fact]
+        public void OrientationSwapsTheCanvasesAndStopsTheCamera()
+        {
+            using var s = Open("TLCReader");
+            s.Run("click " + B + "Play", "click " + L + "Orientation");
+            Assert.False(TLCReaderController.webCamTexture.isPlaying);
+            Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+            Assert.False(s.Find("LandscapeCanvas").activeSelf);
+            // the portrait canvas covers the 1920 px high screen (lines at 30 % and 85 %) and its spawner finds its own stream
+            s.Run("tap PortraitCanvas/SpotsSpawner/StreamObject 540 1104");
+            Assert.Equal("0.50", s.Find("PortraitCanvas/SpotsContainer").GetComponentInChildren<Text>().text);
+            s.Run("click PortraitCanvas/Orientation");
+            Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
+            Assert.True(s.Find("LandscapeCanvas").activeSelf && !s.Find("PortraitCanvas").activeSelf);
+        }
+
+        [Fact]
+        public void StainTilesShowTheirRecipesAndEditsAreKeptLocally()
+        {
+            using var s = Open("TLCStains");
+            Assert.Contains("\"Potassium permanganate (KMnO<size=9>4</size>)\"", s.Show("Canvas/Stains"));
+            s.Run("click " + Tile + "Ninhydrin", "wait 0.04");
+            Assert.Contains("\"1.5 g ninhydrin\"", Stains(s));
+            Assert.Contains("Amines and amino acids", s.Show("Canvas/UsedForInputFieldObject"));
+            s.Run("type Canvas/CommentsInputFieldObject Mine", "click Canvas/UpdateTLCStain");
+            s.Restart();
+            s.Run("scene TLCStains", "click " + Tile + "Ninhydrin");
+            Assert.Contains("[input \"Mine\"]", s.Show("Canvas/CommentsInputFieldObject"));
+            s.Run("click Canvas/ResetTLCStain");
+            Assert.Contains("Dip and heat", s.Show("Canvas/CommentsInputFieldObject"));
+            s.Run("click Canvas/RemoveLocalDatabase", "click " + MW + "/Window/Buttons/Yes");
+            Assert.Empty(Directory.GetFiles(s.DataPath + "\\TLCStains"));
+            s.Run("wait 2", "click Canvas/RemoveLocalDatabase");
+            Assert.Contains("There is no user copy", s.Show(MW));
+            Clean(s);
+        }
+
+        [Fact]
+        public void EveryLineAfterTheValuesIsShownAndAPlainRecipeReplacesTheLastOne()
+        {
+            using var s = Open("TLCStains");
+            s.Run("click " + Tile + "Dragendorff reagent", "wait 0.04");
+            Assert.Contains("Before use, dilute", Stains(s));
+            s.Run("click " + Tile + "Iodine (I2)", "wait 0.04");
+            Assert.Single(s.Find("Canvas/RecipeAdvancedGroup").GetComponentsInChildren<Text>());
+        }
+
+        [Fact]
+        public void ABrokenLocalCopyIsReportedAndTheBuiltInStainsAreShown()
+        {
+            using var s = new Session();
+            Directory.CreateDirectory(s.DataPath + "\\TLCStains");
+            File.WriteAllText(Path.Combine(s.DataPath + "\\TLCStains", "LocalTLCStainsDatabase.json"), "[{");
+            s.Open("TLCStains").Run("wait 0.02");
+            Assert.Contains("Local database failed to load", s.Show(MW));
+            Assert.Contains("Ninhydrin", s.Show("Canvas/Stains"));
+            Clean(s);
+        }
+    }
+}
