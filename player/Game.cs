@@ -12,12 +12,12 @@ namespace ChemPlayer
         {
             ("Initialization", ShellScenes.Initialization),
             ("WelcomeScreen", ShellScenes.WelcomeScreen),
-            ("PeriodicTable", () => ShellScenes.Placeholder("Periodic Table")),
+            ("PeriodicTable", PeriodicTableScene.Build),
             ("IsotopicDistribution", IsotopicDistributionScene.Build),
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
-            ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
+            ("NMRImpurities", NMRImpuritiesScene.Build),
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", TLCReaderScene.Build),
             ("TLCStains", TLCStainsScene.Build),
@@ -30,6 +30,7 @@ namespace ChemPlayer
             Host.RegisterPrefab("Graph/Graph", IsotopicDistributionScene.GraphPrefab);
             Host.RegisterPrefab("NoteCanvas/NoteCanvas", ShellScenes.NoteCanvasPrefab);
             Host.RegisterPrefab("PopUpHelper/PopUpHelper", ShellScenes.PopUpHelperPrefab);
+            Host.RegisterPrefab("AndroidFileBrowser/AFBPanel", FileBrowserPrefab.Build);
         }
     }
 }
