@@ -8,7 +8,8 @@ namespace Tests
 {
     public class TLCTests
     {
-        const string L = "LandscapeCanvas/", B = L + "Buttons/", Img = L + "SpotsSpawner/StreamObject", Tile = "Canvas/Stains/Viewport/Content/", MW = "ModalWindow(Clone)";
+        const string L = "LandscapeCanvas/", B = L + "Buttons/", Img = L + "SpotsSpawner/StreamObject", Tile = "Canvas/Stains/Viewport/Content/", MW = "ModalWindow(Clone)",
+            F = L + "AFBPanel(Clone)/", Files = F + "Files/Viewport/Content/";
 
         /// <summary>A 2x1 PNG (dark, light) as the camera's frame or a photo.</summary>
         static string Plate(Session s)
@@ -19,14 +20,12 @@ namespace Tests
             File.WriteAllBytes(file, t.EncodeToPNG());
             return file;
         }
-        /// <summary>The screen opened from the welcome screen, with its first frame run.</summary>
-        static Session Open(string scene) { var s = new Session().Open(scene); s.Run("wait 0.02"); return s; }
         static Texture2D Shown(Session s) => (Texture2D)s.Find(Img).GetComponent<RawImage>().texture;
         static float Red(Session s, int x) => Shown(s).GetPixel(x, 0).r;
         /// <summary>The camera's frames are the plate; Play starts the stream, Play again takes the picture.</summary>
         static Session Captured()
         {
-            var s = Open("TLCReader");
+            var s = new Session().Open("TLCReader");
             Environment.SetEnvironmentVariable("WEBCAM_IMAGE", Plate(s));
             s.Run("click " + B + "Play", "click " + B + "Play", "wait 0.04");
             return s;
@@ -37,7 +36,7 @@ namespace Tests
         [Fact]
         public void CameraStreamsThenTakesThePictureAndEnablesTheFilters()
         {
-            using var s = Open("TLCReader");
+            using var s = new Session().Open("TLCReader");
             Assert.Contains("GreyB  [button disabled]", s.Show(L + "Buttons"));
             s.Run("click " + B + "Play");
             Assert.True(TLCReaderController.webCamTexture.isPlaying);
@@ -47,6 +46,26 @@ namespace Tests
             Assert.False(TLCReaderController.webCamTexture.isPlaying);
             Assert.Contains("GreyB  [button]", s.Show(L + "Buttons"));
             Assert.True(s.Find(B + "ContrastSlider").GetComponent<Slider>().interactable);
+        }
+
+        [Fact]
+        public void PhotoIsPickedInTheKeptFolderAndShownSizedAndTurned()
+        {
+            using var s = new Session();
+            string dir = Path.Combine(s.DataPath, "photos");
+            Directory.CreateDirectory(dir);
+            File.Move(Plate(s), Path.Combine(dir, "plate.png"));
+            File.WriteAllText(Path.Combine(dir, "notes.txt"), "not an image");
+            s.Open("TLCReader").Run("click " + B + "LoadFile", "click " + Files + "photos", "click " + Files + "notes.txt", "wait 0.04");
+            Assert.Contains("[image none]", s.Show(Img));
+            s.Run("click " + B + "LoadFile");
+            Assert.Contains("Current directory: photos", s.Show(F + "RootMessage"));
+            s.Run("click " + Files + "plate.png", "wait 0.04");
+            var rt = (RectTransform)s.Find(Img).transform;
+            Assert.Equal((new Vector2(2, 1), 180f), (rt.sizeDelta, Mathf.Round(rt.localEulerAngles.z)));
+            Assert.Contains("GreyB  [button]", s.Show(L + "Buttons"));
+            s.Run("click " + B + "LoadFile", "click " + F + "Buttons/Close", "wait 0.04");
+            Assert.Contains("TLCReader -> Error while accessing image.", s.Show(MW));
         }
 
         [Fact]
@@ -87,7 +106,7 @@ namespace Tests
         [Fact]
         public void OrientationSwapsTheCanvasesAndStopsTheCamera()
         {
-            using var s = Open("TLCReader");
+            using var s = new Session().Open("TLCReader");
             s.Run("click " + B + "Play", "click " + L + "Orientation");
             Assert.False(TLCReaderController.webCamTexture.isPlaying);
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
@@ -103,11 +122,15 @@ namespace Tests
         [Fact]
         public void StainTilesShowTheirRecipesAndEditsAreKeptLocally()
         {
-            using var s = Open("TLCStains");
+            using var s = new Session().Open("TLCStains");
             Assert.Contains("\"Potassium permanganate (KMnO<size=9>4</size>)\"", s.Show("Canvas/Stains"));
             s.Run("click " + Tile + "Ninhydrin", "wait 0.04");
             Assert.Contains("\"1.5 g ninhydrin\"", Stains(s));
             Assert.Contains("Amines and amino acids", s.Show("Canvas/UsedForInputFieldObject"));
+            const string K = "click Canvas/VirtualKeyboard/Panel/";
+            s.Run("click Canvas/RecipeAdvancedGroup/1.5 g ninhydrin", K + "Keys/3", K + "Accept", "wait 0.04");
+            Assert.Contains("\"3 g ninhydrin\"", Stains(s));
+            Assert.Contains("\"200 mL n-butanol\"", Stains(s));
             s.Run("type Canvas/CommentsInputFieldObject Mine", "click Canvas/UpdateTLCStain");
             s.Restart();
             s.Run("scene TLCStains", "click " + Tile + "Ninhydrin");
@@ -124,7 +147,7 @@ namespace Tests
         [Fact]
         public void EveryLineAfterTheValuesIsShownAndAPlainRecipeReplacesTheLastOne()
         {
-            using var s = Open("TLCStains");
+            using var s = new Session().Open("TLCStains");
             s.Run("click " + Tile + "Dragendorff reagent", "wait 0.04");
             Assert.Contains("Before use, dilute", Stains(s));
             s.Run("click " + Tile + "Iodine (I2)", "wait 0.04");
@@ -137,7 +160,7 @@ namespace Tests
             using var s = new Session();
             Directory.CreateDirectory(s.DataPath + "\\TLCStains");
             File.WriteAllText(Path.Combine(s.DataPath + "\\TLCStains", "LocalTLCStainsDatabase.json"), "[{");
-            s.Open("TLCStains").Run("wait 0.02");
+            s.Open("TLCStains");
             Assert.Contains("Local database failed to load", s.Show(MW));
             Assert.Contains("Ninhydrin", s.Show("Canvas/Stains"));
             Clean(s);

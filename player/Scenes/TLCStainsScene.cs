@@ -1,6 +1,6 @@
 // Builder of the TLC stain recipes: TLCStainsController with the stain database, the list that
-// gets a tile per stain, the use and comments fields, the recipe lines, and the save, reset and
-// remove buttons.
+// gets a tile per stain, the use and comments fields, the recipe lines, the save, reset and
+// remove buttons and the on-screen keyboard.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,6 +32,8 @@ namespace ChemPlayer
             Ui.Button(c, "UpdateTLCStain", "Save", Ui.M(stains, "UpdateTLCStain"));
             Ui.Button(c, "ResetTLCStain", "Reset", Ui.M(stains, "ResetTLCStain"));
             Ui.Button(c, "RemoveLocalDatabase", "Remove local copy", Ui.M(stains, "RemoveLocalDatabase"));
+            // a recipe line opens it for the new amount
+            KeyboardBuilders.VirtualKeyboard(c);
             Ui.BackKey(c);
         }
     }
