@@ -19,8 +19,8 @@ namespace ChemPlayer
             ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
             ("NMRImpurities", NMRImpuritiesScene.Build),
             ("NMRViewer", NMRViewerScene.Build),
-            ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),
-            ("TLCStains", () => ShellScenes.Placeholder("TLC Stains")),
+            ("TLCReader", TLCReaderScene.Build),
+            ("TLCStains", TLCStainsScene.Build),
             ("ImageExamples", ImageExamplesScene.Build),
         };
 
