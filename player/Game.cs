@@ -16,7 +16,7 @@ namespace ChemPlayer
             ("IsotopicDistribution", () => ShellScenes.Placeholder("Isotopic Distribution")),
             ("ChemicalConversions", () => ShellScenes.Placeholder("Conversions")),
             ("AcidsBases", () => ShellScenes.Placeholder("Acids and Bases")),
-            ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
+            ("CalibrationCurve", CalibrationCurveScene.Build),
             ("NMRImpurities", () => ShellScenes.Placeholder("NMR Impurities")),
             ("NMRViewer", () => ShellScenes.Placeholder("NMR Viewer")),
             ("TLCReader", () => ShellScenes.Placeholder("TLC Reader")),

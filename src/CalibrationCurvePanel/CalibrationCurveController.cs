@@ -201,6 +201,7 @@ namespace CalibrationCurvePanel
                 // On failure, or when the result is null, the dropdown is left unchanged.
                 if ((CalibrationCurveList.LoadFromFile(Application.persistentDataPath, CalibrationCurveFilename, out cArray)) == false)
                 {
+                    cArray = new List<CalibrationCurve>();
                     return;
                 }
                 if (cArray == null)
@@ -223,7 +224,7 @@ namespace CalibrationCurvePanel
                 return;
             }
 
-            // Only the dropdown is cleared here. The cArray list in memory still holds the curves.
+            cArray.Clear();
             CC_list_dropdown.options.Clear();
             CC_list_dropdown.captionText.text = "Add new curve";
             ModalWindowInitializer.ShowMessage("The file was removed", null, null);

@@ -175,7 +175,7 @@ namespace CalibrationCurvePanel
                         VirtualKeyboard.OpenVirtualKeyboard(GetMolecularWeight, auto_mode, "Insert molecular weight [g/mol]");
                     break;
                 case caseEnum.Loading:
-                    VirtualKeyboard.OpenVirtualKeyboard(GetMolecularWeight, auto_mode, "Insert loading [moles/g]");
+                    VirtualKeyboard.OpenVirtualKeyboard(GetMolecularWeight, auto_mode, "Insert loading [mmol/g]");
                     break;
                 case caseEnum.Concentration:
                     SIPrefixKeyboard.EnableSIKeyboard(GetConcentration, auto_mode, "Insert concentration of the reaction mixture", SIPrefixKeyboard.SIUnit.M);
