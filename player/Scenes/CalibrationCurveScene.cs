@@ -60,7 +60,9 @@ namespace ChemPlayer
             conv.LoadingToggle = Ui.Toggle(r, "LoadingToggle", conv.LoadingCaption, false);
             conv.MolecularWeightToggle.group = conv.LoadingToggle.group = group;
 
-            // KEYBOARDS
+            // The keyboards come last in the canvas, drawn over the panels.
+            cc.VKinstance = KeyboardBuilders.VirtualKeyboard(c);
+            conv.SIK_instance = cc.SIKinstance = KeyboardBuilders.SIPrefixKeyboard(c, cc.VKinstance);
             Ui.BackKey(c);
         }
 
