@@ -16,7 +16,7 @@ namespace ChemPlayer
             ("IsotopicDistribution", IsotopicDistributionScene.Build),
             ("ChemicalConversions", ChemicalConversionsScene.Build),
             ("AcidsBases", AcidsBasesScene.Build),
-            ("CalibrationCurve", () => ShellScenes.Placeholder("Calibration Curve")),
+            ("CalibrationCurve", CalibrationCurveScene.Build),
             ("NMRImpurities", NMRImpuritiesScene.Build),
             ("NMRViewer", NMRViewerScene.Build),
             ("TLCReader", TLCReaderScene.Build),
