@@ -78,15 +78,6 @@ namespace ChemPlayer
                 Ui.Button(items, scene, caption, Ui.M(qa, "LoadSceneAsync"), scene);
         }
 
-        /// <summary>A screen whose scripts are not in the build yet: its canvas, title and back key.</summary>
-        public static void Placeholder(string title)
-        {
-            GameObject canvas = Ui.Canvas();
-            Ui.Text(canvas.transform, "Title", title);
-            Ui.BackKey(canvas.transform);
-            QuickAccess(canvas.transform);
-        }
-
         /// <summary>The settings canvas that SettingsCanvasInializer opens: help tips, default screen, idle close.</summary>
         static GameObject SettingsCanvas()
         {

@@ -9,8 +9,6 @@ namespace UnityEngine.UI.Extensions
         public Vector2[] Points = new Vector2[0];
         public bool RelativeSize;
         public bool LineList;
-        public float LineThickness = 2f;
-        public bool LineCaps;
         public int dirtyCount;
         public override void SetAllDirty() { dirtyCount++; }
     }

@@ -13,13 +13,8 @@ namespace UnityEngine
     {
         public static float deltaTime => PlayerLoop.FrameStep;
         public static float fixedDeltaTime => PlayerLoop.FrameStep;
-        public static float unscaledDeltaTime => PlayerLoop.FrameStep;
         public static float time => PlayerLoop.time;
-        public static float unscaledTime => PlayerLoop.time;
-        public static float realtimeSinceStartup => PlayerLoop.time;
-        public static float timeSinceLevelLoad => PlayerLoop.time;
         public static int frameCount => PlayerLoop.frameCount;
-        public static float timeScale { get; set; } = 1f;
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
@@ -31,12 +26,6 @@ namespace UnityEngine
         static bool Portrait => orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown;
         public static int width => Portrait ? ShortSide : LongSide;
         public static int height => Portrait ? LongSide : ShortSide;
-        public static float dpi => 160f;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static int sleepTimeout { get; set; }
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
@@ -56,28 +45,14 @@ namespace UnityEngine
     {
         internal static readonly List<Touch> touches = new List<Touch>();
         internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
-        internal static readonly bool[] mouseButtons = new bool[3];
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
-        public static Touch[] GetTouchArray => touches.ToArray();
         public static Vector3 mousePosition { get; internal set; }
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static string inputString => "";
-        public static bool anyKey => keysHeld.Count > 0 || touches.Count > 0;
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
-        public static bool GetMouseButton(int button) => mouseButtons[button];
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        internal static void Clear() { touches.Clear(); keysUp.Clear(); keysDown.Clear(); keysHeld.Clear(); Array.Clear(mouseButtons, 0, 3); }
+        internal static void Clear() { touches.Clear(); keysUp.Clear(); }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -93,14 +68,9 @@ namespace UnityEngine
             }
         }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string temporaryCachePath => Path.GetTempPath();
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = 50;
-        public static bool runInBackground { get; set; }
         /// <summary>Set by Quit; the host ends when it sees it.</summary>
         public static bool quitRequested { get; internal set; }
         public static void Quit() { quitRequested = true; Console.WriteLine("Application.Quit"); }
@@ -159,9 +129,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) =>
             Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Debug
@@ -173,9 +140,7 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Debug.LogError: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Console.WriteLine("Debug.LogException: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     /// <summary>Prefabs that the host registered under a path, else src/Resources text assets.</summary>
@@ -207,7 +172,6 @@ namespace UnityEngine
             return o;
         }
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
@@ -228,21 +192,17 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
     public class Font : Object { }
-    public class Material : Object { }
 
     public class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectOfType<Camera>();
         // UI on an overlay canvas: world space is screen space.
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
     }
 
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        public bool IsName(string name) => stateName == name;
-        public float normalizedTime => 1f;
     }
 
     /// <summary>Behaviour run when its Animator enters or leaves the state it belongs to.</summary>
@@ -250,7 +210,6 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
     public class ScriptableObject : Object
     {
@@ -267,13 +226,9 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetTrigger(string name) => Enter(name);
-        public void ResetTrigger(string name) { }
         public void Play(string stateName) => Enter(stateName);
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool b) && b;
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { stateName = currentState };
 
         void Enter(string name)
         {

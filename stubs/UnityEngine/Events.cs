@@ -29,9 +29,6 @@ namespace UnityEngine.Events
             if (!(call.Target is Object target)) throw new ArgumentException("a persistent call needs an Object target");
             persistent.Add(new PersistentCall { target = target, method = call.Method, args = args.Length > 0 ? args : null });
         }
-        public int GetPersistentEventCount() => persistent.Count;
-        public string GetPersistentMethodName(int index) => persistent[index].method.Name;
-        public Object GetPersistentTarget(int index) => persistent[index].target;
         public void RemoveAllListeners() => runtime.Clear();
         /// <summary>The listeners in the order they were added: persistent calls first, as in Unity.</summary>
         public IEnumerable<string> Describe() =>

@@ -42,7 +42,7 @@ namespace UnityEngine
         public static void RunFrame(Action events = null)
         {
             PlayerLoop.RunFrame(events);
-            Input.touches.Clear(); Input.keysUp.Clear(); Input.keysDown.Clear();
+            Input.Clear();
         }
         public static void RunFor(float seconds)
         {
@@ -55,7 +55,7 @@ namespace UnityEngine
             PlayerLoop.LiveObjects().Where(g => g.transform.parent == null)
                 .OrderBy(g => g.sceneHandle == SceneManager.DontDestroyOnLoadHandle ? 1 : 0).ToArray();
 
-        public static void KeyForOneFrame(KeyCode key) { Input.keysDown.Add(key); Input.keysUp.Add(key); }
+        public static void KeyForOneFrame(KeyCode key) => Input.keysUp.Add(key);
         public static void TouchForOneFrame(Vector2 position) =>
             Input.touches.Add(new Touch { position = position, phase = TouchPhase.Began, tapCount = 1 });
         public static Vector3 PointerPosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }

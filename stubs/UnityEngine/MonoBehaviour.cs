@@ -27,21 +27,14 @@ namespace UnityEngine
         {
             foreach (Coroutine c in PlayerLoop.coroutines) if (c.owner == this && c.methodName == methodName) c.finished = true;
         }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in PlayerLoop.coroutines) if (c.owner == this) c.finished = true;
-        }
         public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.Invocation(this, methodName, PlayerLoop.time + time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.invokes.Add(new PlayerLoop.Invocation(this, methodName, PlayerLoop.time + time, repeatRate));
         public void CancelInvoke() => PlayerLoop.invokes.RemoveAll(i => i.target == this);
         public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => PlayerLoop.invokes.Exists(i => i.target == this && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -60,24 +53,9 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = PlayerLoop.time + time; }
-        public override bool keepWaiting => PlayerLoop.time < until;
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

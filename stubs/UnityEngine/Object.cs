@@ -28,7 +28,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : (o == null && IsNull(this));
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
-        public int GetInstanceID() => GetHashCode();
 
         // ---- Instantiate ----
         public static Object Instantiate(Object original) => Instantiate(original, null, false);
@@ -54,7 +53,6 @@ namespace UnityEngine
             if (t <= 0f) PlayerLoop.pendingDestroy.Add(obj);
             else PlayerLoop.timedDestroy.Add((PlayerLoop.time + t, obj));
         }
-        public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -190,14 +188,4 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

@@ -16,16 +16,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) : this(handle, SceneManager.IndexOfHandle(handle)) { }
         internal Scene(int handle, int index) { this.handle = handle; this.index = index; }
         internal int Handle => handle;
-        public int buildIndex => index;
         /// <summary>The build list's name; as in the editor's build settings, it is known for a scene not loaded too.</summary>
         public string name => index >= 0 && index < SceneManager.buildList.Count ? SceneManager.buildList[index].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
-        public bool isLoaded => handle != 0 && handle == SceneManager.activeHandle;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return PlayerLoop.LiveObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle && a.index == b.index;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -42,8 +34,6 @@ namespace UnityEngine.SceneManagement
         static (int index, AsyncOperation op)? pending;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => buildList.Count;
-        public static int sceneCount => 1;
 
         internal static int IndexOfHandle(int handle) => handle == activeHandle ? activeIndex : -1;
         internal static void SetBuildList(IEnumerable<(string, Action)> scenes)
@@ -54,8 +44,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(activeHandle);
         public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex ? activeHandle : 0, index);
-        public static Scene GetSceneByName(string name) { int i = IndexOf(name); return new Scene(i == activeIndex && i >= 0 ? activeHandle : 0, i); }
-        public static Scene GetSceneAt(int index) => new Scene(activeHandle);
 
         static int IndexOf(string name) => buildList.FindIndex(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name));
 

@@ -9,16 +9,11 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
-        public int anisoLevel;
     }
 
     public class Texture2D : Texture
@@ -28,8 +23,6 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
         public override int width { get { return w; } set { } }
         public override int height { get { return h; } set { } }
-        public bool isReadable => true;
-        public int mipmapCount => 1;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
@@ -60,15 +53,6 @@ namespace UnityEngine
             return pixels[y * w + x];
         }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = Store(c); }
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float x = u * w - 0.5f, y = v * h - 0.5f;
-            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
-            float fx = x - x0, fy = y - y0;
-            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-            return Color.Lerp(a, b, fy);
-        }
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public Color[] GetPixels(int miplevel) => GetPixels();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -95,7 +79,6 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool Resize(int width, int height) { Allocate(width, height); return true; }
-        public bool Reinitialize(int width, int height) => Resize(width, height);
 
         /// <summary>Decodes a PNG or JPEG into this texture, which takes the image's size (RGBA32).</summary>
         public bool LoadImage(byte[] data)
@@ -138,20 +121,6 @@ namespace UnityEngine
                 return ms.ToArray();
             }
         }
-        public byte[] EncodeToJPG(int quality = 75)
-        {
-            using (var ms = new MemoryStream())
-            {
-                new StbImageWriteSharp.ImageWriter().WriteJpg(TopDownRgba(), w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, quality);
-                return ms.ToArray();
-            }
-        }
-    }
-
-    public struct WebCamDevice
-    {
-        public string name { get; internal set; }
-        public bool isFrontFacing { get; internal set; }
     }
 
     /// <summary>The camera: a device stand-in whose frames come from the file WEBCAM_IMAGE names.</summary>
@@ -160,13 +129,8 @@ namespace UnityEngine
         Texture2D frame;
         public WebCamTexture() { }
         public WebCamTexture(string deviceName) { this.deviceName = deviceName; }
-        public WebCamTexture(int requestedWidth, int requestedHeight) { }
         public string deviceName { get; set; } = "Camera";
-        public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Camera" } };
         public bool isPlaying { get; private set; }
-        public int videoRotationAngle => 0;
-        public bool videoVerticallyMirrored => false;
-        public bool didUpdateThisFrame => isPlaying;
         public override int width { get { return Frame.width; } set { } }
         public override int height { get { return Frame.height; } set { } }
         Texture2D Frame
@@ -181,7 +145,6 @@ namespace UnityEngine
             }
         }
         public void Play() { isPlaying = true; frame = null; }
-        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
         public Color GetPixel(int x, int y) => Frame.GetPixel(x, y);
         public Color[] GetPixels() => Frame.GetPixels();

@@ -27,8 +27,6 @@ namespace UnityEngine
             var list = parentField.children; list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public Transform Find(string path)
         {
             Transform t = this;
@@ -39,8 +37,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -129,11 +125,6 @@ namespace UnityEngine
             get { Vector2 p = AnchorReference + anchoredPosition; return new Vector3(p.x, p.y, z); }
             set { anchoredPosition = (Vector2)value - AnchorReference; z = value.z; }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(anchoredPosition.x, anchoredPosition.y, z); }
-            set { anchoredPosition = value; z = value.z; }
-        }
         public Rect rect
         {
             get
@@ -152,13 +143,6 @@ namespace UnityEngine
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
-        public enum Axis { Horizontal, Vertical }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis; Vector2 s = sizeDelta;
-            s[i] = size - ParentRect.size[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = s;
-        }
         /// <summary>Corners in world space: bottom left, top left, top right, bottom right.</summary>
         public void GetWorldCorners(Vector3[] corners)
         {
@@ -167,24 +151,6 @@ namespace UnityEngine
             corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-    }
-
-    public static class RectTransformUtility
-    {
-        public static bool RectangleContainsScreenPoint(RectTransform rt, Vector2 screenPoint) =>
-            rt.rect.Contains((Vector2)rt.InverseTransformPoint(screenPoint));
-        public static bool RectangleContainsScreenPoint(RectTransform rt, Vector2 screenPoint, Camera cam) => RectangleContainsScreenPoint(rt, screenPoint);
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rt, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = rt.InverseTransformPoint(screenPoint);
-            return true;
         }
     }
 }
