@@ -9,7 +9,5 @@ namespace UnityEngine.UI.Extensions
         public Vector2[] Points = new Vector2[0];
         public bool RelativeSize;
         public bool LineList;
-        public int dirtyCount;
-        public override void SetAllDirty() { dirtyCount++; }
     }
 }
