@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -18,11 +17,12 @@ namespace ChemPlayer
         readonly TextWriter output;
         public Player(TextWriter output = null) { this.output = output ?? Console.Out; }
 
-        /// <summary>A fresh start: the build list, the prefabs, and scene 0 loaded with its first frame.</summary>
-        public void Start()
+        /// <summary>A fresh start: the build list (the game's, unless one is given), the prefabs, and
+        /// scene 0 loaded with its first frame.</summary>
+        public void Start(IEnumerable<(string name, Action build)> scenes = null)
         {
             Host.Reset();
-            Host.SetBuildList(Game.Scenes);
+            Host.SetBuildList(scenes ?? Game.Scenes);
             Game.RegisterPrefabs();
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
             Host.RunFrame();
@@ -57,8 +57,18 @@ namespace ChemPlayer
                     case "touch": Host.TouchForOneFrame(new Vector2(Screen.width / 2f, Screen.height / 2f)); Host.RunFrame(); break;
                     case "click": { GameObject go = Find(rest); Host.RunFrame(() => Host.Click(go, Center(go))); break; }
                     case "tap": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Host.Click(go, new Vector2(Number(a[0]), Number(a[1])))); break; }
-                    case "press": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Press(go, Point(a))); break; }
-                    case "release": { string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries); Host.RunFrame(() => Release(Point(a))); break; }
+                    case "press":
+                        {
+                            var (go, a) = PathAndArgs(rest, 2);
+                            Host.RunFrame(() => { if (Host.Press(go, Point(a)) == null) throw new ArgumentException(go.name + " takes no pointer press"); });
+                            break;
+                        }
+                    case "release":
+                        {
+                            string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                            Host.RunFrame(() => { if (!Host.Release(Point(a))) throw new ArgumentException("nothing is pressed"); });
+                            break;
+                        }
                     case "drag": { var (go, a) = PathAndArgs(rest, 2); Host.RunFrame(() => Host.Drag(go, Center(go), new Vector2(Number(a[0]), Number(a[1])))); break; }
                     case "type":
                         {
@@ -108,24 +118,6 @@ namespace ChemPlayer
             return !Quit;
         }
 
-        // A press held across frames, then its release (the crosshair shows while the pointer is down).
-        GameObject pressed;
-        PointerEventData pressData;
-        void Press(GameObject go, Vector2 at)
-        {
-            Host.PointAt(go, at);
-            pressData = new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
-            pressed = ExecuteEvents.ExecuteHierarchy(go, pressData, ExecuteEvents.pointerDownHandler);
-            if (pressed == null) throw new ArgumentException(go.name + " takes no pointer press");
-        }
-        void Release(Vector2 at)
-        {
-            if (pressed == null) throw new ArgumentException("nothing is pressed");
-            Host.PointerPosition = at;
-            pressData.position = at;
-            GameObject go = pressed; pressed = null;
-            ExecuteEvents.Execute(go, pressData, ExecuteEvents.pointerUpHandler);
-        }
         static Vector2 Point(string[] a)
         {
             if (a.Length < 2) throw new ArgumentException("expected X and Y");

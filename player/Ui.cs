@@ -17,8 +17,6 @@ namespace ChemPlayer
             return go;
         }
 
-        public static T Add<T>(this GameObject go) where T : Component => go.AddComponent<T>();
-
         /// <summary>A root canvas covering the screen.</summary>
         public static GameObject Canvas(string name = "Canvas")
         {

@@ -49,11 +49,7 @@ namespace Tests
         /// screens share (the keyboards, the file browser), tried before a screen uses them.</summary>
         public Session Build(Action scene)
         {
-            Host.Reset();
-            Host.SetBuildList(new[] { ("Scene", scene) });
-            Game.RegisterPrefabs();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-            Host.RunFrame();
+            Player.Start(new[] { ("Scene", scene) });
             return this;
         }
 

@@ -22,7 +22,7 @@ namespace UnityEngine
             Screen.orientation = ScreenOrientation.LandscapeLeft;
             Application.quitRequested = false;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            pointerOver = null;
+            pointerOver = null; pressed = null; pressData = null;
         }
 
         public static void SetBuildList(IEnumerable<(string name, Action build)> scenes) => SceneManager.SetBuildList(scenes);
@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public static IReadOnlyList<Exception> Exceptions => PlayerLoop.exceptions;
         public static bool QuitRequested => Application.quitRequested;
-        public static float FrameStep => PlayerLoop.FrameStep;
 
         /// <summary>Runs one frame, with the host's events in it; input given for one frame is cleared after it.</summary>
         public static void RunFrame(Action events = null)
@@ -58,7 +57,6 @@ namespace UnityEngine
         public static void KeyForOneFrame(KeyCode key) => Input.keysUp.Add(key);
         public static void TouchForOneFrame(Vector2 position) =>
             Input.touches.Add(new Touch { position = position, phase = TouchPhase.Began, tapCount = 1 });
-        public static Vector3 PointerPosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }
 
         static GameObject pointerOver;
         static PointerEventData Data(Vector2 position) =>
@@ -84,20 +82,46 @@ namespace UnityEngine
             return list;
         }
 
+        static GameObject pressed;
+        static PointerEventData pressData;
+
+        /// <summary>The pointer comes onto target and goes down there; it is held until Release.
+        /// Returns the object up target's hierarchy that took the press, or null.</summary>
+        public static GameObject Press(GameObject target, Vector2 position)
+        {
+            PointAt(target, position);
+            pressData = Data(position);
+            pressData.pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = position, worldPosition = position };
+            pressData.pointerPressRaycast = pressData.pointerCurrentRaycast;
+            pressed = ExecuteEvents.ExecuteHierarchy(target, pressData, ExecuteEvents.pointerDownHandler);
+            pressData.pointerPress = pressed; pressData.rawPointerPress = target; pressData.eligibleForClick = true;
+            return pressed;
+        }
+
+        /// <summary>The held pointer comes up at position; false when nothing is pressed.</summary>
+        public static bool Release(Vector2 position)
+        {
+            if (pressData == null) return false;
+            Input.mousePosition = position;
+            pressData.position = position;
+            if (pressed != null) ExecuteEvents.Execute(pressed, pressData, ExecuteEvents.pointerUpHandler);
+            pressed = null; pressData = null;
+            return true;
+        }
+
         /// <summary>A tap: the pointer comes onto target, then down, up and click, as the event system sends them.</summary>
         public static void Click(GameObject target, Vector2 position)
         {
-            PointAt(target, position);
             TouchForOneFrame(position);
-            PointerEventData data = Data(position);
-            data.pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = position, worldPosition = position };
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler)
-                                 ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.pointerPress = pressed; data.rawPointerPress = target; data.eligibleForClick = true;
-            if (pressed != null) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            if (pressed != null && pressed == clickHandler) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            GameObject down = Press(target, position);
+            // with no press handler, the click handler is the pressed object, as in the event system
+            pressed = down ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            PointerEventData data = pressData;
+            data.pointerPress = pressed;
+            GameObject clicked = pressed;
+            Release(position);
+            if (clicked != null && clicked == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+                ExecuteEvents.Execute(clicked, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>Begin-drag, drag and end-drag on the handler up target's hierarchy, moving by delta.</summary>
