@@ -102,8 +102,13 @@ namespace ChemPlayer
             return sr;
         }
 
-        /// <summary>The script that answers the phone's back key, which every scene holds.</summary>
-        public static void BackKey(Transform canvas) => Node("BackKey", canvas, 0, 0).AddComponent<ApplicationShutdownController>();
+        /// <summary>What every screen's canvas holds: the script that answers the phone's back key,
+        /// and the quick access panel.</summary>
+        public static void BackKeyAndQuickAccess(Transform canvas)
+        {
+            Node("BackKey", canvas, 0, 0).AddComponent<ApplicationShutdownController>();
+            ShellScenes.QuickAccess(canvas);
+        }
 
         /// <summary>A method of a script as a delegate, for a persistent call.</summary>
         public static Delegate M(object target, string method)

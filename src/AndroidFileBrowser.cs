@@ -468,6 +468,7 @@ public class AndroidFileBrowser : MonoBehaviour {
 
         if (foundFiles.Count == 0)
         {
+            SearchOngoingPanel.SetActive(false);
             DisplayTextmessage("File not found");
             yield break;
         }
@@ -499,8 +500,6 @@ public class AndroidFileBrowser : MonoBehaviour {
             _tiles.Add(tile);
         }
 
-        // The panel stays hidden on the abort and no-result paths only because AbortSearch hides
-        // it, or not at all when nothing is found.
         SearchOngoingPanel.SetActive(false);
 
 

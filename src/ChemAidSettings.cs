@@ -46,13 +46,13 @@ public static class ChemAidSettings
 	{
 		get
 		{
-            // Falls back to the scene at build index 1.
-            string defaultValue = SceneManager.GetSceneByBuildIndex(1).name;
+            // Falls back to the scene at build index 1, named from its path since it is not loaded.
+            string defaultValue = System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(1));
 
             string lvl = PlayerPrefs.GetString(DefaultSceneKey, defaultValue);
             // The scene at build index 0 is never returned as the default; it is replaced by index
             // 1.
-            return lvl == SceneManager.GetSceneByBuildIndex(0).name ? SceneManager.GetSceneByBuildIndex(1).name : lvl;
+            return lvl == SceneManager.GetSceneByBuildIndex(0).name ? defaultValue : lvl;
 		}
 		set
 		{

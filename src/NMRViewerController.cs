@@ -365,8 +365,8 @@ public class NMRViewerController : MonoBehaviour
 		var fb = new AndroidFileBrowserOpener(this, canvas, AndroidFileBrowser.ConditionalNaming.File, "fid", saved_path);
 		yield return fb.coroutine;
 		var path = AndroidFileBrowserOpener.ReturnPath;
-		// GetParent(path) throws on a null or empty path, so a cancelled picker ends up as an
-		// exception.
+		// A browser closed without a pick returns no path, and the load ends there.
+		if (string.IsNullOrEmpty(path)) yield break;
 		file_folder = System.IO.Directory.GetParent(path).FullName;
 		if (file_folder == string.Empty) file_folder = null;
 		#endregion

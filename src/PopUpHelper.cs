@@ -20,7 +20,7 @@ public class PopUpHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 	void Start ()
 	{
-		canvas = FindObjectOfType<Canvas>();
+		canvas = GetComponentInParent<Canvas>();
 
 		if (!canvas)
 		{

@@ -88,6 +88,17 @@ namespace Tests
         }
 
         [Fact]
+        public void NumbersTypedOnTheKeyboardOfATappedFieldAreCalculated()
+        {
+            using var s = new Session().Open("Acids and Bases");
+            const string K = "click Canvas/VirtualKeyboard/Panel/";
+            s.Run("click " + Calc + "DensityInputField", K + "Keys/1", K + "Keys/.", K + "Keys/5", K + "Enter",
+                  "type " + Calc + "MolecularWeightInputField 40", "type " + Calc + "PercentageConcentrationInputField 50", "click " + Calc + "Calculate");
+            Assert.Contains("[input \"1.5\"]", s.Show(Calc + "DensityInputField"));
+            Assert.Contains("\"18.8 M\"", s.Show(Calc + "ResultTextField"));
+        }
+
+        [Fact]
         public void ReagentFieldWithoutNumberGivesMessageAndNoResult()
         {
             using var s = new Session().Open("Acids and Bases");

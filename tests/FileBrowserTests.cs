@@ -91,6 +91,7 @@ namespace Tests
             using var s = Scene(out string dir);
             s.Run("click Canvas/Browse", "click " + B + "Buttons/Up", "type " + B + "Search zzz", "click " + B + "Find", "wait 1");
             Assert.Contains("\"File not found\"", s.Show(B + "Message"));
+            Assert.DoesNotContain("Searching", s.Show(B.TrimEnd('/'))); // no Abort left to stop the next search
             s.Run("type " + B + "Search deep.txt", "click " + B + "Find", "wait 1");
             Assert.Equal(new[] { "deep.txt" }, Tiles(s));
             s.Run("click " + B + "Files/Viewport/Content/deep.txt");

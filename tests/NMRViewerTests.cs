@@ -101,7 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AFolderWithoutProcsOr1rGivesTheMessage()
+        public void AFolderWithoutProcsOr1rGivesTheMessageAndABrowserClosedWithoutAPickLoadsNothing()
         {
             using var s = new Session();
             Dataset(s, "noprocs", 400.13, "pdata/1/procs");
@@ -112,6 +112,8 @@ namespace Tests
             Assert.Contains("[line 0 points]", s.Show("Canvas/SpectrumWindow/SpectrumTile"));
             Load(s, "no1r", "10"); // the failed folder was not kept
             Assert.Contains("\"Not able to open 1r file.\\nCould not find file", s.Show("ModalWindow(Clone)"));
+            s.Run("click Canvas/LoadFile", "click " + B + "Buttons/Close", "wait 0.1");
+            Assert.Empty(Host.Exceptions);
         }
     }
 }

@@ -133,6 +133,35 @@ namespace Tests
         }
 
         [Fact]
+        public void QuickAccessPanelOfAnotherScreenLeadsHomeAndToTheOtherScreens()
+        {
+            using var s = Welcome();
+            s.Run("click Canvas/Screens/TLC Stains", "click Canvas/QuickAccessPanel/Home");
+            Assert.Equal("WelcomeScreen", Scene);
+            s.Run("click Canvas/Screens/TLC Stains", "click Canvas/QuickAccessPanel/Items/NMR Viewer");
+            Assert.Equal("NMRViewer", Scene);
+        }
+
+        [Fact]
+        public void HelpTipGoesUnderItsButtonsCanvasAfterTheNotePadCloses()
+        {
+            using var s = Welcome();
+            s.Run("click Canvas/Notes", "click Canvas/Screens/TLC Stains", "click Canvas/QuickAccessPanel/Home", "click " + NC + "Close", "click Canvas/Webpage");
+            Assert.Contains("\"The studio's web page\"", s.Show("Canvas/PopUpHelper(Clone)"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void DefaultScreenOnWithNoneSavedStartsOnTheWelcomeScreen()
+        {
+            using var s = Welcome();
+            s.Run("click Canvas/Settings", "toggle " + SC + "DefaultSceneToggle on");
+            s.Restart();
+            s.Run("wait 4");
+            Assert.Equal("WelcomeScreen", Scene);
+        }
+
+        [Fact]
         public void HelpTipShowsOnPointingUnlessOffAndButtonsGrow()
         {
             using var s = Welcome();

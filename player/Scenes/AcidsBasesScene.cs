@@ -1,5 +1,6 @@
 // Builder of the AcidsBases scene: the reagent calculator's five fields, its result text and
-// Calculate button, and a tile per common reagent (density g/mL, molar mass g/mol, % w/w).
+// Calculate button, a tile per common reagent (density g/mL, molar mass g/mol, % w/w), and the
+// on-screen keyboard for the number fields.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,6 +35,9 @@ namespace ChemPlayer
             controller.PercentageConcentrationInputField = Ui.Input(t, "PercentageConcentrationInputField", "% w/w");
             Ui.Button(t, "Calculate", "Calculate", Ui.M(controller, "Calculate"));
             controller.ResultTextField = Ui.Text(t, "ResultTextField", "");
+            // A tap on a number field opens the on-screen keyboard, whose Enter writes into it.
+            foreach (InputField f in new[] { controller.DensityInputField, controller.MolecularWeightInputField, controller.PercentageConcentrationInputField })
+                f.gameObject.AddComponent<VirtualKeyboardTrigger>();
 
             Transform reagents = Ui.Node("Reagents", c, 600, 600).transform;
             foreach (var r in Reagents)
@@ -44,7 +48,8 @@ namespace ChemPlayer
                 tc.MainController = controller;
                 (tc.Name, tc.Formula, tc.Density, tc.MolecularWeight, tc.PercentageConcentration) = r;
             }
-            Ui.BackKey(c);
+            KeyboardBuilders.VirtualKeyboard(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace ChemPlayer
             // The keyboards come last in the canvas, drawn over the panels.
             cc.VKinstance = KeyboardBuilders.VirtualKeyboard(c);
             conv.SIK_instance = cc.SIKinstance = KeyboardBuilders.SIPrefixKeyboard(c, cc.VKinstance);
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
 
         /// <summary>A text that shows a value and opens its input when tapped.</summary>

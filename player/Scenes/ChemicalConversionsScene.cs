@@ -62,7 +62,7 @@ namespace ChemPlayer
             Ui.Button(c, "UpdateResult", "Result prefix", Ui.M(cc, "UpdateResult"));
             Ui.Button(c, "Clean", "Clean", Ui.M(cc, "Clean"));
             KeyboardBuilders.VirtualKeyboard(c);
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
 
         static Text KButton(Transform parent, string name, K k, string kTag, string label)

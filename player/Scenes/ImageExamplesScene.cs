@@ -28,7 +28,7 @@ namespace ChemPlayer
             Transform buttons = Ui.Node("Buttons", c, 1600, 100).transform;
             foreach (string method in Methods)
                 Ui.Button(buttons, method, method, Ui.M(examples, method));
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
     }
 }

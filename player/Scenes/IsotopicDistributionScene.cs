@@ -40,7 +40,7 @@ namespace ChemPlayer
             Ui.Button(buttons, "Clean", "Clean", Ui.M(controller, "Clean"));
             Ui.Button(buttons, "CalculateMolecularWeight", "Calculate", Ui.M(controller, "CalculateMolecularWeight"));
             Ui.Button(buttons, "GenerateGraph", "Generate Graph", Ui.M(controller, "GenerateGraph"));
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
 
         /// <summary>The graph window that GenerateGraph instantiates: peaks in a horizontal scroll, and the report.</summary>

@@ -32,7 +32,7 @@ namespace ChemPlayer
             advanced.SetActive(false);
             // The compound's values are typed on the on-screen keyboard.
             KeyboardBuilders.VirtualKeyboard(c);
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
 
         static Button ResultTile() =>

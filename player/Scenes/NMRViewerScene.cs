@@ -16,7 +16,7 @@ namespace ChemPlayer
         {
             GameObject canvas = Ui.Canvas();
             Transform c = canvas.transform;
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
 
             GameObject window = Ui.Node("SpectrumWindow", c, Width, Height);
             NMRViewerController controller = window.AddComponent<NMRViewerController>();

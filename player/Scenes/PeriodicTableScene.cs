@@ -49,7 +49,7 @@ namespace ChemPlayer
             preview.ElementOxidationStates = Ui.Text(p, "ElementOxidationStates", "Oxidation States");
             Ui.Button(p, "Clean", "Clean", Ui.M(preview, "Clean"));
 
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace ChemPlayer
             reader.GreyB.interactable = reader.NegB.interactable = reader.ResetB.interactable = reader.ContrastSlider.interactable = false;
 
             Ui.Text(c, "Orientation", portrait ? "Landscape" : "Portrait");
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
             return canvas;
         }
 

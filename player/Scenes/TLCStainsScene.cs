@@ -34,7 +34,7 @@ namespace ChemPlayer
             Ui.Button(c, "RemoveLocalDatabase", "Remove local copy", Ui.M(stains, "RemoveLocalDatabase"));
             // a recipe line opens it for the new amount
             KeyboardBuilders.VirtualKeyboard(c);
-            Ui.BackKey(c);
+            Ui.BackKeyAndQuickAccess(c);
         }
     }
 }

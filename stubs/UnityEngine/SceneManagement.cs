@@ -12,16 +12,21 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         readonly int handle;
-        readonly int index;
-        internal Scene(int handle) : this(handle, SceneManager.IndexOfHandle(handle)) { }
-        internal Scene(int handle, int index) { this.handle = handle; this.index = index; }
+        internal Scene(int handle) { this.handle = handle; }
         internal int Handle => handle;
-        /// <summary>The build list's name; as in the editor's build settings, it is known for a scene not loaded too.</summary>
-        public string name => index >= 0 && index < SceneManager.buildList.Count ? SceneManager.buildList[index].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle && a.index == b.index;
+        /// <summary>The build list's name of a loaded scene; an invalid scene (one not loaded) has none.</summary>
+        public string name => SceneManager.IndexOfHandle(handle) >= 0 ? SceneManager.buildList[SceneManager.IndexOfHandle(handle)].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => handle * 31 + index;
+        public override int GetHashCode() => handle;
+    }
+
+    /// <summary>The build list's scene paths, as the editor's build settings hold them.</summary>
+    public static class SceneUtility
+    {
+        public static string GetScenePathByBuildIndex(int buildIndex) =>
+            buildIndex >= 0 && buildIndex < SceneManager.buildList.Count ? "Assets/Scenes/" + SceneManager.buildList[buildIndex].name + ".unity" : "";
     }
 
     public static class SceneManager
@@ -43,7 +48,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => new Scene(activeHandle);
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex ? activeHandle : 0, index);
+        public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex && index >= 0 ? activeHandle : 0);
 
         static int IndexOf(string name) => buildList.FindIndex(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name));
 
