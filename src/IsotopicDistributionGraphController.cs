@@ -151,7 +151,7 @@ public class IsotopicDistributionGraphController : MonoBehaviour
                 maxHeight = scd;
 
             //For debuging, can cause performnace issue
-            node.GetComponentInChildren<Text>().text = Math.Round(key, GraphSignificantDigits).ToString() + " - " + (Math.Round(value, 2) * 100).ToString() + "%";
+            node.GetComponentInChildren<Text>().text = Math.Round(key, GraphSignificantDigits).ToString() + " - " + (Math.Round(value, 2) * 100).ToString("G15") + "%";
             index++;
         }
 

@@ -63,7 +63,8 @@ public class TLCReaderController : MonoBehaviour
         defaultRotation = StreamObjectRect.rotation;
         defaultSize = StreamObjectRect.sizeDelta;
         SetDefaultCameraFolder();
-        snappedTexture = (Texture2D)StreamObject.texture;
+        // The camera's stream is no Texture2D; a photo or capture shown is kept.
+        if (StreamObject.texture is Texture2D) snappedTexture = (Texture2D)StreamObject.texture;
 
         // The spot areas span from the bottom line to the top line, so Rf is measured between
         // those two lines.

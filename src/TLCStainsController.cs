@@ -501,7 +501,7 @@ public class TLCStainsController : MonoBehaviour
         {
             // Formatted with the current culture, so the displayed decimal separator follows the
             // device locale.
-            modifiedValues[i] = values[i].ToString();
+            modifiedValues[i] = values[i].ToString("G7");
         }
 
         // Any literal braces in a recipe would be read as format items by string.Format.

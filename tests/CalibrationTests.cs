@@ -59,6 +59,9 @@ namespace Tests
             Assert.Contains("\"16 M\"", Show(s, V + "ConcentrationTextObjext"));
             s.Run("click " + R + "ResultTextObject");
             Assert.Contains("\"16000 mM\"", Show(s, R + "ResultTextObject"));
+            s.Run("click " + R + "ReadoutTextObject");
+            Enter(s, ".000039");
+            Assert.Contains("\"0.78 mM\"", Show(s, R + "ResultTextObject")); // a float printed with 7 digits, not 0.78000003
         }
 
         [Fact]
@@ -99,6 +102,31 @@ namespace Tests
         }
 
         [Fact]
+        public void RemovingTheFirstCurveMakesTheShownOneActiveAndNoneOnceTheListIsEmpty()
+        {
+            using var s = Open();
+            Add(s, "Cu", "2", ".1");
+            Add(s, "Fe", ".5", "0");
+            s.Run("pick " + C + "CC_list_dropdown 0", "click " + C + "RemoveCalibrationCurve", "click " + R + "InputGateSwitch");
+            Enter(s, ".8");
+            Enter(s, "250", "micro");
+            Enter(s, "10", "mili");
+            Assert.Contains("\"16 M\"", Show(s, R + "ResultTextObject"));
+            s.Run("click " + C + "RemoveCalibrationCurve");
+            Assert.Contains("\"Select curve in settings panel\"", Show(s, C + "CalibrationCurveTextObject"));
+        }
+
+        [Fact]
+        public void AVolumeGoesToTheFieldWhoseKeyboardIsOpenAfterAnotherWasClosed()
+        {
+            using var s = Open();
+            s.Run("click " + V + "ReactionVolumeTextObject", "click Canvas/VirtualKeyboard/Panel/Close", "click " + R + "InitialVolumeTextObject");
+            Enter(s, "250", "micro");
+            Assert.Contains("\"250 µL\"", Show(s, R + "InitialVolumeTextObject"));
+            Assert.Contains("\"Reaction volume\"", Show(s, V + "ReactionVolumeTextObject"));
+        }
+
+        [Fact]
         public void AfterTheFileIsDeletedOnlyTheNewCurveIsListedActiveAndKept()
         {
             using var s = Open();
@@ -106,6 +134,7 @@ namespace Tests
             Add(s, "Fe", ".5", "0");
             s.Run("click " + C + "DeleteListFile");
             Assert.Contains("\"Add new curve\"", s.Show(C + "CC_list_dropdown"));
+            Assert.Contains("\"Select curve in settings panel\"", Show(s, C + "CalibrationCurveTextObject"));
             Add(s, "Zn", "3", "1");
             Assert.Contains("[dropdown 0: Zn: 3x+1]", Show(s, C + "CC_list_dropdown"));
             Assert.Contains("\"3x + 1\"", Show(s, C + "CalibrationCurveTextObject"));

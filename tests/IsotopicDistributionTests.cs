@@ -17,12 +17,15 @@ namespace Tests
         }
 
         [Fact]
-        public void TilesDigitsAndButtonsBuildFormulaAndWeight()
+        public void TilesDigitsAndButtonsBuildFormulaWeightAndGraph()
         {
             using var s = Open();
             s.Run(C + "C", N + "6", C + "H", N + "1", N + "2", C + "O", N + "6", B + "CalculateMolecularWeight");
             Assert.Contains("\"C6H12O6\"", s.Show("Canvas/MolecularFormulaTextObject"));
             Assert.Contains("\"180.15588\"", s.Show("Canvas/MolecularWeightTextObject"));
+            s.Run(B + "GenerateGraph");
+            Assert.Contains("\"181.07 - 7%\"", s.Show("GraphCanvas(Clone)")); // 15 digits, not 7.000000000000001
+            s.Run("click GraphCanvas(Clone)/Close", "wait 0.02");
             s.Run(B + "RemoveLastItem");
             Assert.Contains("\"C6H12O\"", s.Show("Canvas/MolecularFormulaTextObject"));
             s.Run(B + "Clean");

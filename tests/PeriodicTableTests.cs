@@ -32,6 +32,8 @@ namespace Tests
             s.Run(Tap("H"), Key("AddOne"), Key("2"), Tap("O"), Key("ChangeColor"));
             Assert.Contains("\"H<color=#ffff00ff>1</color><color=#ffff00ff>2</color>O\"", s.Show("Canvas/FormulaText"));
             Assert.Contains("\"28.09468\"", s.Show("Canvas/MolecularWeightText"));
+            s.Run(Key("Clean"), Tap("Na"), Tap("Cl"), Key("CalculateMolecularWeight"));
+            Assert.Contains("\"58.44276928\"", s.Show("Canvas/MolecularWeightText")); // 15 digits, not 58.44276928000001
             Assert.Empty(UnityEngine.Host.Exceptions);
         }
 

@@ -117,6 +117,10 @@ namespace Tests
             s.Run("click PortraitCanvas/Orientation");
             Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
             Assert.True(s.Find("LandscapeCanvas").activeSelf && !s.Find("PortraitCanvas").activeSelf);
+            // back on the canvas that showed the camera's stream, its spot area is fitted again
+            s.Run("tap " + Img + " 500 540");
+            Assert.Equal("0.50", s.Find(L + "SpotsContainer").GetComponentInChildren<Text>().text);
+            Assert.Empty(Host.Exceptions);
         }
 
         [Fact]
@@ -131,6 +135,9 @@ namespace Tests
             s.Run("click Canvas/RecipeAdvancedGroup/1.5 g ninhydrin", K + "Keys/3", K + "Accept", "wait 0.04");
             Assert.Contains("\"3 g ninhydrin\"", Stains(s));
             Assert.Contains("\"200 mL n-butanol\"", Stains(s));
+            s.Run("click Canvas/RecipeAdvancedGroup/200 mL n-butanol", K + "Keys/7", K + "Accept", "wait 0.04");
+            Assert.Contains("\"0.105 g ninhydrin\"", Stains(s)); // float sums printed with 7 digits, not 0.105000004
+            Assert.Contains("\"0.21 mL acetic acid\"", Stains(s));
             s.Run("type Canvas/CommentsInputFieldObject Mine", "click Canvas/UpdateTLCStain");
             s.Restart();
             s.Run("scene TLCStains", "click " + Tile + "Ninhydrin");

@@ -227,6 +227,8 @@ namespace CalibrationCurvePanel
             cArray.Clear();
             CC_list_dropdown.options.Clear();
             CC_list_dropdown.captionText.text = "Add new curve";
+            ACTIVECALIBRATIONCURVE = null;
+            PrintActiveCalibrationCurve();
             ModalWindowInitializer.ShowMessage("The file was removed", null, null);
         }
 
@@ -258,12 +260,16 @@ namespace CalibrationCurvePanel
                 int ind = index > 1 ? index - 1 : 0;
                 CC_list_dropdown.value = ind;
                 CC_list_dropdown.captionText.text = CC_list_dropdown.options[ind].text;
+                // The shown curve becomes active also when the index is unchanged (no change event).
+                SetActiveCalibrationCurve();
 
                 ModalWindowInitializer.ShowMessage("Calibration curve was removed", null, null);
             }
             else
             {
                 CC_list_dropdown.captionText.text = "Load or add new curve";
+                ACTIVECALIBRATIONCURVE = null;
+                PrintActiveCalibrationCurve();
             }
         }
 
@@ -545,25 +551,25 @@ namespace CalibrationCurvePanel
             {
                 resultSI = SIprefixes[3] + "M";
                 resultEnum = prefixesEnum.nano;
-                return (calc_result * Mathf.Pow(10, 9)).ToString() + " " + resultSI;
+                return (calc_result * Mathf.Pow(10, 9)).ToString("G7") + " " + resultSI;
             }
             else if (calc_result < Mathf.Pow(10, -6))
             {
                 resultSI = SIprefixes[2] + "M";
                 resultEnum = prefixesEnum.micro;
-                return (calc_result * Mathf.Pow(10, 6)).ToString() + " " + resultSI;
+                return (calc_result * Mathf.Pow(10, 6)).ToString("G7") + " " + resultSI;
             }
             else if (calc_result < Mathf.Pow(10, -3))
             {
                 resultSI = SIprefixes[1] + "M";
                 resultEnum = prefixesEnum.mili;
-                return (calc_result * Mathf.Pow(10, 3)).ToString() + " " + resultSI;
+                return (calc_result * Mathf.Pow(10, 3)).ToString("G7") + " " + resultSI;
             }
             else // none
             {
                 resultSI = "M";
                 resultEnum = prefixesEnum.none;
-                return calc_result + " " + resultSI;
+                return calc_result.ToString("G7") + " " + resultSI;
             }
         }
 
@@ -586,22 +592,22 @@ namespace CalibrationCurvePanel
                 case 0:
                     resultSI = SIprefixes[1] + "M";
                     resultEnum = prefixesEnum.mili;
-                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 3)).ToString() + " " + resultSI;
+                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 3)).ToString("G7") + " " + resultSI;
                     break;
                 case 1:
                     resultSI = SIprefixes[2] + "M";
                     resultEnum = prefixesEnum.micro;
-                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 6)).ToString() + " " + resultSI;
+                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 6)).ToString("G7") + " " + resultSI;
                     break;
                 case 2:
                     resultSI = SIprefixes[3] + "M";
                     resultEnum = prefixesEnum.nano;
-                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 9)).ToString() + " " + resultSI;
+                    ResultTextObject.text = (calc_result * Mathf.Pow(10, 9)).ToString("G7") + " " + resultSI;
                     break;
                 case 3:
                     resultSI = "M";
                     resultEnum = prefixesEnum.none;
-                    ResultTextObject.text = (calc_result).ToString() + " " + resultSI;
+                    ResultTextObject.text = (calc_result).ToString("G7") + " " + resultSI;
                     resultPressedTimes = -1;
                     break;
                 default:

@@ -71,6 +71,7 @@ namespace VKeyboard
 
             //custom for SI option
             instance.RunThisMethod = method;
+            instance.withObject = false;
 
             instance.VKAcceptButton1.SetActive(false);
             instance.VKAcceptButton2.SetActive(false);
@@ -97,7 +98,6 @@ namespace VKeyboard
             //For container based
             instance.RunThisMethodObject = method;
             instance.container = container;
-            // Cleared only in OnAccept, after the callback with the container has run.
             instance.withObject = true;
 
             //custom for SI option

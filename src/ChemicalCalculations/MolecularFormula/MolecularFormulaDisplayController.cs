@@ -79,7 +79,7 @@ namespace ChemicalCalculations.MolecularFormula
 			double result = Formula.GetMolecularWeight;
 			// Zero or less shows the placeholder text instead of a number; with both fields given
 			// the weight goes to the second.
-			(molecular_weight_text_field ?? text_field).text = result > 0 ? result.ToString ("G") : Empty_moleculaur_weight_text;
+			(molecular_weight_text_field ?? text_field).text = result > 0 ? result.ToString ("G15") : Empty_moleculaur_weight_text;
 		}
 	}
 }
