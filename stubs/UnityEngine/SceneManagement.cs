@@ -15,7 +15,14 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { this.handle = handle; }
         internal int Handle => handle;
         /// <summary>The build list's name of a loaded scene; an invalid scene (one not loaded) has none.</summary>
-        public string name => SceneManager.IndexOfHandle(handle) >= 0 ? SceneManager.buildList[SceneManager.IndexOfHandle(handle)].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
+        public string name
+        {
+            get
+            {
+                int index = SceneManager.IndexOfHandle(handle);
+                return index >= 0 ? SceneManager.buildList[index].name : (handle == SceneManager.DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : null);
+            }
+        }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -48,7 +55,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => new Scene(activeHandle);
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex && index >= 0 ? activeHandle : 0);
+        public static Scene GetSceneByBuildIndex(int index) => new Scene(index == activeIndex ? activeHandle : 0);
 
         static int IndexOf(string name) => buildList.FindIndex(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name));
 
