@@ -122,6 +122,8 @@ public class TLCReaderController : MonoBehaviour
             // Rotation is reset first so the turn below is relative to the default: 180 degrees in
             // landscape, 90 in portrait.
             StreamObjectRect.rotation = defaultRotation;
+            // The photo replaces the stream, so the next Play starts the camera again.
+            webCamTexture.Stop();
             HelpText.text = string.Empty;
             GreyB.interactable = NegB.interactable = ResetB.interactable = ContrastSlider.interactable = true;
             snappedTexture = unmodifiedTexture = texture;
@@ -184,26 +186,44 @@ public class TLCReaderController : MonoBehaviour
         // Contrast is always computed from snappedTexture and never stored, so slider moves do not
         // stack. Grayscale and negative do replace snappedTexture, so those stack.
         int value = (int)ContrastSlider.value;
+        Texture shown = StreamObject.texture;
         StreamObject.texture = Texture2DFilters.ContrastCorrection(snappedTexture, value);
+        Release(shown);
         SliderHandlerText.text = value.ToString();
     }
 
     public void Grayscale()
     {
+        Texture shown = StreamObject.texture, kept = snappedTexture;
         StreamObject.texture = Texture2DFilters.Grayscale(snappedTexture, TextureFormat.RGBA32);
         snappedTexture = (Texture2D)StreamObject.texture;
+        Release(shown); Release(kept);
     }
 
     public void InvertTexture()
     {
+        Texture shown = StreamObject.texture, kept = snappedTexture;
         StreamObject.texture = Texture2DFilters.Negative(snappedTexture);
         snappedTexture = (Texture2D)StreamObject.texture;
+        Release(shown); Release(kept);
     }
 
     public void ResetPicture()
     {
         ContrastSlider.value = 0;
+        Texture shown = StreamObject.texture, kept = snappedTexture;
         StreamObject.texture = snappedTexture = unmodifiedTexture;
+        Release(shown); Release(kept);
+    }
+
+    /// <summary>
+    /// Destroys a filtered texture that is no longer shown or kept; the camera's stream is no
+    /// Texture2D and stays.
+    /// </summary>
+    void Release(Texture texture)
+    {
+        if (texture is Texture2D && texture != StreamObject.texture && texture != snappedTexture && texture != unmodifiedTexture)
+            Destroy(texture);
     }
 
     public void RotateImage90()

@@ -129,7 +129,7 @@ public class TLCStainsController : MonoBehaviour
         TLCStainTextController.TLCSinstance = instance;
 
         //get the path to the folder
-        local_database_path = Application.persistentDataPath + "\\TLCStains";
+        local_database_path = Path.Combine(Application.persistentDataPath, "TLCStains");
 
         //create path to local file
         local_database_fullpath = Path.Combine(local_database_path, local_databse_filename);

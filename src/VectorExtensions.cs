@@ -28,9 +28,9 @@ public static class VectorExtensions {
                 // Only pairs whose second point lies before the last point are counted, so windows
                 // near the end average fewer angles.
                 if (point_index < data_length - 2) {
-                    // Vector2.Angle measures the angle between the two points taken as vectors
-                    // from the origin, not the turn of the line between them.
-                    sum_angles += Vector2.Angle(data_points[point_index], data_points[point_index + 1]);
+                    // The turn of the line at the point: the angle between the segment into it and
+                    // the segment out of it, 0 on a straight stretch.
+                    sum_angles += Vector2.Angle(data_points[point_index] - data_points[point_index - 1], data_points[point_index + 1] - data_points[point_index]);
                     total_angles++;
                 }
             }
@@ -60,6 +60,8 @@ public static class VectorExtensions {
     public static Vector2[] ResizeData(this Vector2[] data, int width = 4096, int height = 4096) {
         
         int data_length = data.Length;
+        // Fewer points than width are kept one per bin, so the step is never zero.
+        if (data_length < width) width = data_length;
         int width_mod = width - 1;
         int height_mod = height - 1;
 
@@ -101,8 +103,6 @@ public static class VectorExtensions {
                 sum_width += data[point_index].x;
                 total_i++;
             }
-            // When there are fewer points than width, data_modulus is 0, total_i stays 0 and the
-            // division yields NaN.
             rdata[i] = new Vector2(sum_width / total_i, sum_height / total_i);
             current_idx += data_modulus;
         }
@@ -293,10 +293,10 @@ public static class VectorExtensions {
 
         var bitArray = RamerDouglasPeuckeralgorithm(points, startIndex, lastIndex, epsilon);
         var newPoints = new List<Vector2>();
-        for (int i = 0, linePlotCount = points.Length; i < linePlotCount; i++) {
-            // The bit array is indexed from startIndex, so this lookup lines up only when
-            // startIndex is 0 and lastIndex covers the whole array.
-            if (bitArray[i])
+        // The bit array is indexed from startIndex, so the kept points of startIndex..lastIndex
+        // are returned.
+        for (int i = startIndex, linePlotCount = lastIndex + 1; i < linePlotCount; i++) {
+            if (bitArray[i - startIndex])
                 newPoints.Add((Vector2)points[i]);
         }
         return newPoints.ToArray();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FeatureDetection;
@@ -59,12 +60,14 @@ namespace Tests
             Assert.Equal(204, Threshold.HighestDensity(hist));
             Assert.Equal(2, Histogram.CreateColorHistogramDict(t).Count);
             Assert.Equal(100, Histogram.CreateGreyscaleHistogram(Dark(10, 10, (x, y) => false))[255]);
+            Assert.Equal(1, Histogram.CreateGreyscaleHistogram(Tex(1, 1, (x, y) => Grey(37 / 255f)))[37]);
             // a dark stripe on light: local (Bradley) and variance thresholds mark only near it
             Texture2D s = Tex(20, 20, (x, y) => Grey(x == 10 ? 0.1f : 0.9f));
             Texture2D local = s.BradleysLocalThresholdGrayscale(0.15f, 6);
             Assert.Equal(Color.black, local.GetPixel(10, 10)); Assert.Equal(Color.white, local.GetPixel(3, 10));
             Texture2D variance = s.VarianceThresholdGrayscale(1f, Color.white, Color.red);
             Assert.Equal(Color.red, variance.GetPixel(9, 10)); Assert.Equal(Color.white, variance.GetPixel(3, 10));
+            Assert.Equal(Color.white, s.VarianceThresholdGrayscale(1f, Color.white, Color.red, 4).GetPixel(3, 10));
         }
 
         [Fact]
@@ -72,7 +75,7 @@ namespace Tests
         {
             Texture2D flat = Tex(9, 9, (x, y) => Grey(0.4f));
             Texture2D dot = Tex(9, 9, (x, y) => Grey(x == 4 && y == 4 ? 1f : 0f));
-            foreach (Texture2D r in new[] { flat.MeanBlurGrayscale(), flat.MeanBlurColor(), flat.SigmaBlurGrayscale(0.5f),
+            foreach (Texture2D r in new[] { flat.MeanBlurGrayscale(), flat.MeanBlurColor(), flat.MeanBlurGrayscale(2), flat.MeanBlurColor(4), flat.SigmaBlurGrayscale(0.5f),
                 flat.GaussianBlurGrayscale(1f), flat.GaussianBlurColor(1f), ConvolutionFilters.ConvolutionFilterGrayscale(flat, new Gaussian5x5()),
                 ConvolutionFilters.ConvolutionFilter(flat, GenerateGasussianKernel.Create(7, 2f)) })
                 Near(0.4f, r.GetPixel(4, 4).r);
@@ -118,6 +121,13 @@ namespace Tests
             Assert.Equal(56, big.SetEdgePoints().Count);
             Assert.Equal(new[] { new Vector2(5, 10), new Vector2(14, 10), new Vector2(14, 29), new Vector2(5, 29) },
                 big.GetGrahamConvexHull().ToVector2());
+            // points whose label is not in the map have no edge; a lone dark pixel is a blob of one, found once
+            Assert.Empty(new Blob(detector.BlobPointMap, new List<BlobPoint> { new BlobPoint(0, 45, 35, Color.black, 7) }).SetEdgePoints());
+            var lone = new BlobDetector(Dark(3, 3, (x, y) => x == 1 && y == 1), 0.5f);
+            lone.AssignLabels(); lone.AssignLabels();
+            Assert.Equal(1, lone.Blobs.Single().Count);
+            // the pivot of the hull sort comes first
+            Assert.Equal(new Vector2(0, 5), Blob.Sort(new List<BlobPoint> { new BlobPoint(3, 1), new BlobPoint(0, 5), new BlobPoint(3, 9) })[0].Vector2);
         }
 
         static Shape ShapeOf(Func<int, int, bool> dark)
@@ -154,6 +164,17 @@ namespace Tests
             Assert.Equal(new Color32(128, 128, 128, 255), (Color32)t.GetPixel(0, 1));
             Assert.Equal(new Color32(64, 64, 64, 255), (Color32)t.GetPixel(1, 1));
             Assert.Equal(255 / 255.0, BicubicInterpolation.ToDouble(t)[1, 0], 5);
+        }
+
+        [Fact]
+        public void PointArraysAreResizedSimplifiedAndFlattened()
+        {
+            Vector2[] two = { new Vector2(0, 1), new Vector2(1, 2) };
+            Assert.Equal(new[] { new Vector2(0, 2048), new Vector2(1, 4096) }, two.ResizeData());
+            Vector2[] dip = { new Vector2(0, 5), new Vector2(1, 0), new Vector2(2, 0), new Vector2(3, 0), new Vector2(4, 5) };
+            Assert.Equal(new[] { new Vector2(1, 0), new Vector2(3, 0) }, dip.DouglasPeucker(1, 3, 0.1f));
+            Vector2[] line = Enumerable.Range(0, 6).Select(i => new Vector2(i, 1 + i)).ToArray();
+            Assert.Equal(new[] { line[0], line[5] }, line.RemoveFlatAngles(1));
         }
 
         [Fact]

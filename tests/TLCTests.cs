@@ -31,7 +31,7 @@ namespace Tests
             return s;
         }
         static string Stains(Session s) => s.Show("Canvas/RecipeAdvancedGroup");
-        static void Clean(Session s) { string d = s.DataPath + "\\TLCStains"; if (Directory.Exists(d)) Directory.Delete(d, true); }
+        static void Clean(Session s) { string d = Path.Combine(s.DataPath, "TLCStains"); if (Directory.Exists(d)) Directory.Delete(d, true); }
 
         [Fact]
         public void CameraStreamsThenTakesThePictureAndEnablesTheFilters()
@@ -58,9 +58,10 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "not an image");
             s.Open("TLCReader").Run("click " + B + "LoadFile", "click " + Files + "photos", "click " + Files + "notes.txt", "wait 0.04");
             Assert.Contains("[image none]", s.Show(Img));
-            s.Run("click " + B + "LoadFile");
+            s.Run("click " + B + "Play", "click " + B + "LoadFile");
             Assert.Contains("Current directory: photos", s.Show(F + "RootMessage"));
             s.Run("click " + Files + "plate.png", "wait 0.04");
+            Assert.False(TLCReaderController.webCamTexture.isPlaying); // the next Play starts the stream again
             var rt = (RectTransform)s.Find(Img).transform;
             Assert.Equal((new Vector2(2, 1), 180f), (rt.sizeDelta, Mathf.Round(rt.localEulerAngles.z)));
             Assert.Contains("GreyB  [button]", s.Show(L + "Buttons"));
@@ -74,13 +75,16 @@ namespace Tests
             using var s = Captured();
             s.Run("click " + B + "GreyB");
             Assert.Equal(Shown(s).GetPixel(1, 0).g, Red(s, 1), 2);
+            Texture2D grey = Shown(s);
             s.Run("click " + B + "NegB");
             Assert.Equal(0.8f, Red(s, 0), 2);
             s.Run("slide " + B + "ContrastSlider 50");
+            Texture2D contrast = Shown(s);
             Assert.Equal(1f, Red(s, 0), 2); // (0.8 - 0.5) * 2.25 + 0.5, beyond 1
             Assert.Contains("\"50\"", s.Show(B + "ContrastSlider"));
             s.Run("click " + B + "ResetB");
             Assert.Equal(0.8f, Red(s, 1), 2);
+            Assert.False(grey || contrast); // filtered textures no longer shown or kept are released
             Assert.Contains("[slider 0 of", s.Show(B + "ContrastSlider"));
             s.Run("click " + B + "RotateImage90");
             Assert.Equal(90f, s.Find(Img).transform.localEulerAngles.z, 1);
@@ -145,7 +149,7 @@ namespace Tests
             s.Run("click Canvas/ResetTLCStain");
             Assert.Contains("Dip and heat", s.Show("Canvas/CommentsInputFieldObject"));
             s.Run("click Canvas/RemoveLocalDatabase", "click " + MW + "/Window/Buttons/Yes");
-            Assert.Empty(Directory.GetFiles(s.DataPath + "\\TLCStains"));
+            Assert.Empty(Directory.GetFiles(Path.Combine(s.DataPath, "TLCStains")));
             s.Run("wait 2", "click Canvas/RemoveLocalDatabase");
             Assert.Contains("There is no user copy", s.Show(MW));
             Clean(s);
@@ -165,8 +169,8 @@ namespace Tests
         public void ABrokenLocalCopyIsReportedAndTheBuiltInStainsAreShown()
         {
             using var s = new Session();
-            Directory.CreateDirectory(s.DataPath + "\\TLCStains");
-            File.WriteAllText(Path.Combine(s.DataPath + "\\TLCStains", "LocalTLCStainsDatabase.json"), "[{");
+            Directory.CreateDirectory(Path.Combine(s.DataPath, "TLCStains"));
+            File.WriteAllText(Path.Combine(s.DataPath, "TLCStains", "LocalTLCStainsDatabase.json"), "[{");
             s.Open("TLCStains");
             Assert.Contains("Local database failed to load", s.Show(MW));
             Assert.Contains("Ninhydrin", s.Show("Canvas/Stains"));

@@ -294,9 +294,10 @@ public partial class Blob
                 }
             }
 
-            // This replaces the cached contour, so edits to the old list are lost after a rescan.
+            // This replaces the cached contour, so edits to the old list are lost after a rescan. The
+            // field is returned, since the getter would scan again for an empty contour.
             this.Contour = edge_points.ToList();
-            return this.Contour;
+            return this.contour;
         }
 
         /// <summary>
@@ -392,8 +393,8 @@ public partial class Blob
                 list[i].T = (dx == 0) ? Mathf.Infinity : dy / dx;
             }
 
-            // The pivot goes back with stale T and Distance values, so where it lands after the
-            // sort depends on what it held before.
+            // The pivot goes back with a slope below every other, so it sorts first.
+            lowest.T = Mathf.NegativeInfinity;
             list.Add(lowest);
             // Uses BlobPoint.CompareTo: ascending T, then farther points first on equal T.
             list.Sort();

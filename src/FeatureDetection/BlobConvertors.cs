@@ -15,10 +15,8 @@ namespace FeatureDetection
         public static Vector2[] ToVector2(this Blob blob)
         {
             int n = blob.Points.Count;
-            // An empty blob throws ArgumentNullException, not ArgumentException, so callers must
-            // catch that type.
             if (n == 0)
-                throw new ArgumentNullException("Blob: Points list can't be empty.");
+                throw new ArgumentException("Blob: Points list can't be empty.");
 
             Vector2[] vectors = new Vector2[n];
             for (int i = 0; i < n; i++)

@@ -114,12 +114,12 @@ namespace FeatureDetection
 
                     // start a new group from this point
                     _queue.Enqueue(b_point);
+                    b_point.Label = current_label;
 
                     // create a new blob
                     Blob blob = new Blob(BlobPointMap);
-                    // The seed point is neither labelled nor added to the blob here. A neighbour
-                    // can later label it through the scan, but a lone pixel yields a blob with no
-                    // points.
+                    // The seed point is labelled and added here, so a lone pixel is a blob of one.
+                    blob.Points.Add(b_point);
                     _blobs.Add(blob);
 
                     while (_queue.Count > 0)

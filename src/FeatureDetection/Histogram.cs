@@ -44,9 +44,9 @@ namespace FeatureDetection
             for (int i = 0; i < pixels.Length; i++)
             {
                 float greyscaleValue = pixels[i].grayscale;
-                // Bin = ceil(gray*255), giving 0-255 for gray in 0-1; 0.5 goes to bin 128, and any
-                // value just above a step goes up to the next bin.
-                histogram_array[(int)Mathf.Ceil(greyscaleValue / greyscaleIntervals)]++;
+                // Bin = round(gray*255), giving 0-255 for gray in 0-1; a grey of 37/255, a float
+                // error above 37 steps, stays in bin 37.
+                histogram_array[Mathf.RoundToInt(greyscaleValue / greyscaleIntervals)]++;
             }
 
             return histogram_array;

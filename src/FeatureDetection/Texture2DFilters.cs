@@ -548,9 +548,6 @@ namespace FeatureDetection
             int width = texture.width;
             int height = texture.height;
             float[] grayscale = new float[pixels.Length];
-            // Sized from the raw kernel_window, while the loops fill kernel_size squared slots;
-            // these match only when kernel_window is odd and at least 3.
-            float[] variance_array = new float[kernel_window * kernel_window];
 
             // The input is clamped to 0-1 and then divided by 10000, so 1 becomes a cutoff of
             // 0.0001 on the window variance.
@@ -559,6 +556,8 @@ namespace FeatureDetection
             // and 1 gives 3.
             int kernel_size = Mathf.Max(3, ((kernel_window % 2) != 0) ? kernel_window : kernel_window - 1);
             int kernel_half_size = kernel_size / 2;
+            // Sized from kernel_size, the window that the loops fill.
+            float[] variance_array = new float[kernel_size * kernel_size];
 
             // Store image data in raw array (faster to access)
             for (int i = 0; i < pixels.Length; i++)
@@ -758,9 +757,10 @@ namespace FeatureDetection
 
             Color32[] kernel;
             int kernel_center_index = 0;
-            // The average below divides by kernel_window squared, not by kernel.Length from the
-            // helper; the two are equal only for an odd window of at least 3.
-            int total_kernel_area = kernel_window * kernel_window;
+            // The helper rounds the window to an odd size of at least 3, so the average divides by
+            // that window's area: 4 gives 3 x 3.
+            int kernel_size = Mathf.Max(3, ((kernel_window % 2) != 0) ? kernel_window : kernel_window - 1);
+            int total_kernel_area = kernel_size * kernel_size;
 
             for (int kernel_x = 0; kernel_x < width; kernel_x++)
             {
@@ -1070,15 +1070,13 @@ namespace FeatureDetection
         /// </summary>
         private static T[] GetKernelValuesSafe<T>(T[] data, int width, int height, int kernel_center_position, int kernel_size = 3)
         {
-            // Sized from the raw kernel_size while the loops write kernelSize squared values; when
-            // kernel_size is even or below 3 the two differ.
-            T[] kernel = new T[kernel_size * kernel_size];
             int posX = kernel_center_position % width;
             int posY = kernel_center_position / width;
             // Rounded down to odd with a minimum of 3 so the window has a centre: 4 gives 3 and 2
             // gives 3.
             int kernelSize = Mathf.Max(3, ((kernel_size % 2) != 0) ? kernel_size : kernel_size - 1);
             int kernelHalfSize = kernelSize / 2;
+            T[] kernel = new T[kernelSize * kernelSize];
             int kcenter_local_position = 0;
 
             for (int kernel_row = -kernelHalfSize; kernel_row <= kernelHalfSize; kernel_row++)
