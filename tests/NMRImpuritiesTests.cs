@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -44,9 +45,28 @@ namespace Tests
             Assert.Contains("\"impurity at 3.32 ppm may be:\\nwater\\nwt %: 26.31, mol %: 85.599\"", results);
             Assert.Equal(17, Tiles(results));
             Assert.Contains("\"17 matches were found.\"", s.Show(Msg));
+            // The report prints the solvent's 2.5 as 2.50.
+            s.Run("type " + A + "NMRStringInputField 2.50 (s, 6H)[1.0]", B + "Search");
+            Assert.Contains("\"impurity at 2.5 ppm may be:\\nresidual solvent (DMSO-d5)\\nwt %: ", s.Show(A + "Results"));
             s.Run(B + "Clean", "wait 0.02");
             Assert.Equal(0, Tiles(s.Show(A + "Results")));
             Assert.DoesNotContain("[input \"", s.Show(A).Replace("[input \"\"]", ""));
+        }
+
+        [Fact]
+        public void CommaDecimalLocaleReadsThePeriodsOfKeypadAndReport()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var s = Open(false);
+                s.Run(P + "7", P + ".", P + "2", P + "6", "click Canvas/Simple/Search/CDCl3");
+                Assert.Contains("\\nresidual solvent (CHCl3)\"", s.Show("Canvas/Simple/Results"));
+                s.Run("click Canvas/Swap", "wait 0.02", B + "Example", B + "Search");
+                Assert.Contains("\\ndiethyl ether\\nwt %: 7,609, mol %: 25\"", s.Show(A + "Results"));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,17 +39,17 @@ namespace NMR
                 return;
             }
 
-            // Parsing uses the current culture, while AddPeriod always inserts a period.
-            if (!double.TryParse(Input.text, out double f_shift))
+            // A typed comma counts as the decimal separator too, as in AddPeriod.
+            if (!double.TryParse(Input.text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double f_shift))
             {
                 ModalWindowInitializer.ShowMessage("Error - check if shift format is correct.");
                 return;
             }
 
-            // On failure the search still runs, against whatever database holds.
             if (!NMRTools.GenerateImpurityTable("NMRSolvents/impurities_" + solvent, out database))
             {
                 ModalWindowInitializer.ShowMessage("Error - not able to initilize impurity database. Please send the error report. ");
+                return;
             }
 
             List<double?> shifts = new List<double?>();

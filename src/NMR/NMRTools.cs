@@ -109,6 +109,9 @@ namespace NMR
             }
 
             input = input.Replace(" ", string.Empty);
+            // "Hz" is removed so a coupling like "J=7.0Hz" is not taken for a proton count.
+            input = input.Replace("Hz", string.Empty);
+            input = input.Replace("hz", string.Empty);
 
             string pattern = @"\d+\.\d+\(.*?\d+.*?\)\[\d+\.\d+\]";
             MatchCollection match_tre = Regex.Matches(input, pattern);
@@ -123,7 +126,7 @@ namespace NMR
                 Match match_dos = match_tre[i];
 
                 Match match_uno = Regex.Match(match_dos.Value, @"\d+\.\d+");
-                Match match_two = Regex.Match(match_dos.Value, @"(\d+H)|(H\d+)");
+                Match match_two = Regex.Match(match_dos.Value, @"(\d+(\.\d+)?H)|(H\d+(\.\d+)?)");
                 Match match_three = Regex.Match(match_dos.Value, @"\[\d+\.\d+\]");
 
                 if (!match_uno.Success || !match_two.Success || !match_three.Success)
@@ -131,9 +134,9 @@ namespace NMR
                     return false;
                 }
 
-                double f_shift = double.Parse(match_uno.Value);
-                double protons = double.Parse(Regex.Replace(match_two.Value, "[^0-9.]", ""));
-                double integral = double.Parse(Regex.Replace(match_three.Value, "[^0-9.]", ""));
+                double f_shift = double.Parse(match_uno.Value, CultureInfo.InvariantCulture);
+                double protons = double.Parse(Regex.Replace(match_two.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+                double integral = double.Parse(Regex.Replace(match_three.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
 
                 matchList.Add(new Tuple<double, double, double>(f_shift, protons, integral));
             }
@@ -149,8 +152,10 @@ namespace NMR
         {
             double _molPerc = 0, _wtPerc = 0;
 
-            // Set first so every early return hands back a usable match without percentages.
-            match = new NMRImpurityMatch(impurity, 0, 0, double.Parse(f_shift), false, impurity.MatchCount, impurity.MaxMatch);
+            // Set first so every early return hands back a usable match without percentages; a null
+            // or empty shift gives 0.
+            double.TryParse(f_shift, NumberStyles.Float, CultureInfo.InvariantCulture, out double shiftVal);
+            match = new NMRImpurityMatch(impurity, 0, 0, shiftVal, false, impurity.MatchCount, impurity.MaxMatch);
 
             if (input == null || input == string.Empty || f_shift == null || f_shift == string.Empty)
             {
@@ -170,9 +175,10 @@ namespace NMR
             input = input.Replace("Hz", string.Empty);
             input = input.Replace("hz", string.Empty);
 
-            // The shift text is used as a regex prefix, so its period matches any character, and
-            // the first such peak in the report is taken.
-            string pattern = f_shift + @"(\(.*?\d+.*?\)\[\d+\.\d+\])";
+            // The shift is matched as a whole number, which the report may print with trailing
+            // zeros (2.50 for 2.5, 7.00 for 7); the first such peak in the report is taken.
+            string pattern = @"(?<![\d.])" + Regex.Escape(f_shift) + (f_shift.Contains(".") ? "0*" : @"\.0*")
+                + @"(\(.*?\d+.*?\)\[\d+\.\d+\])";
             Match match_cuatro = Regex.Match(input, pattern);
 
             if (!match_cuatro.Success)
@@ -204,9 +210,9 @@ namespace NMR
                 return true;
             }
 
-            double f_shiftVal = double.Parse(match_uno.Value);
-            double protons = double.Parse(Regex.Replace(match_dos.Value, "[^0-9.]", ""));
-            double integral = double.Parse(Regex.Replace(match_tres.Value, "[^0-9.]", ""));
+            double f_shiftVal = double.Parse(match_uno.Value, CultureInfo.InvariantCulture);
+            double protons = double.Parse(Regex.Replace(match_dos.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+            double integral = double.Parse(Regex.Replace(match_tres.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
 
             double molWt = compound.MOL_WT;
             double nProtons = compound.N_PROTONS;
@@ -230,7 +236,7 @@ namespace NMR
 
         /// <summary>
         /// Joins pairs as "(shift nH), " and trims the trailing comma and space; an empty list
-        /// makes Remove throw.
+        /// gives an empty string.
         /// </summary>
         public static bool ReportNMRString(List<Tuple<double?, double>> pair, out string result)
         {
@@ -246,7 +252,8 @@ namespace NMR
                 result += "(" + pair[i].First + " " + pair[i].Second + "H), ";
             }
 
-            result = result.Remove(result.Length - 2, 2);
+            if (pair.Count > 0)
+                result = result.Remove(result.Length - 2, 2);
 
             return true;
         }

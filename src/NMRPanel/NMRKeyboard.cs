@@ -80,11 +80,11 @@ namespace NMRPanel
 
         public void AddMinus()
         {
-            // These checks read the last character, not the one before the cursor.
-            if (!MiscellaneousMethods.NullOrNone(Input_Field.text) && Input_Field.text[Input_Field.text.Length - 1] == '-')
+            // These checks read the character before the cursor.
+            if (_POSITION > 0 && Input_Field.text[_POSITION - 1] == '-')
                 return;
 
-            if (!MiscellaneousMethods.NullOrNone(Input_Field.text) && Input_Field.text[Input_Field.text.Length - 1] == '.')
+            if (_POSITION > 0 && Input_Field.text[_POSITION - 1] == '.')
                 return;
 
             Input_Field.text = Input_Field.text.Insert(_POSITION, "-");
@@ -161,7 +161,7 @@ namespace NMRPanel
         public void Accept()
         {
             // The marker is stripped before the text is handed on so it never reaches the search.
-            NMRPanel.instance.NMRStringInputField.text = Input_Field.text.Replace('▁'.ToString(), string.Empty);
+            NMRPanel.instance.NMRStringInputField.text = Input_Field.text.Replace(_position_marker.ToString(), string.Empty);
 
             MainPanel.SetActive(false);
 

@@ -3,6 +3,7 @@ using NMR;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -264,13 +265,14 @@ namespace NMRPanel
         /// </summary>
         public void DisplayResult()
         {
+            ClearResultWindow();
+
             if (_advancedImpurityMatches.Count <= 0)
             {
                 Debug.Log("_advancedImpuirtyMatch.Count = 0");
                 return;
             }
 
-            ClearResultWindow();
             StringBuilder sb;
 
             for (int i = 0; i < _advancedImpurityMatches.Count; i++)
@@ -388,17 +390,17 @@ namespace NMRPanel
                 // the first.
                 bool inputCheck = true;
 
-                if (!double.TryParse(CompoundsMolecularWeight.text, out molWt))
+                if (!double.TryParse(CompoundsMolecularWeight.text, NumberStyles.Float, CultureInfo.InvariantCulture, out molWt))
                 {
                     CompoundsMolecularWeight.text = "Error: check input value";
                     inputCheck = false;
                 }
-                if (!double.TryParse(CompoundsProtons.text, out numProtons))
+                if (!double.TryParse(CompoundsProtons.text, NumberStyles.Float, CultureInfo.InvariantCulture, out numProtons))
                 {
                     CompoundsProtons.text = "Error: check input value";
                     inputCheck = false;
                 }
-                if (!double.TryParse(CompoundsIntegral.text, out integral))
+                if (!double.TryParse(CompoundsIntegral.text, NumberStyles.Float, CultureInfo.InvariantCulture, out integral))
                 {
                     CompoundsIntegral.text = "Error: check input value";
                     inputCheck = false;
@@ -422,11 +424,10 @@ namespace NMRPanel
                 {
                     NMRImpurityMatch tempImpurityMatch = new NMRImpurityMatch();
 
-                    // The matched shift is turned back into text to find its multiplet in the
-                    // report; it must print the same way as in the report, e.g. 1.09 and not
-                    // 1.090.
+                    // The matched shift is turned back into the report's period-decimal text to
+                    // find its multiplet in the report.
                     if (!NMRTools.AdvancedImpurityMatch(NMRStringInputField.text,
-                        _matchingImpurities[i].First.ToString(),
+                        _matchingImpurities[i].First.ToString(CultureInfo.InvariantCulture),
                         _matchingImpurities[i].Second,
                         targetCompound,
                         out tempImpurityMatch))
