@@ -339,8 +339,7 @@ public class NMRViewerController : MonoBehaviour
 	public void DisplayDataPoints(int first = 0, int last = -1){
 		// last is exclusive; -1 means the whole array.
 		if (last == -1) last = DataPoints.Length;
-		// MinIndexPos is always 0, whatever first is.
-		this.MinIndexPos = 0;
+		this.MinIndexPos = first;
 		this.MaxIndexPos = last;
 
 		if (MaxIndexPos - MinIndexPos == DataPoints.Length) {

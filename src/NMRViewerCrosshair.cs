@@ -179,11 +179,13 @@ public class NMRViewerCrosshair : MonoBehaviour, IPointerDownHandler,IPointerUpH
 		if (!clicked)
 			return;
 
-		// On desktop the crosshair follows start_position, the press point, while stop_position
-		// tracks the mouse.
+		// On desktop the press point and the mouse span the zoom window, and the label gives the
+		// shift at the press point.
 		if (!Application.isMobilePlatform) {
 			stop_position = transform.InverseTransformPoint(Input.mousePosition);
+			PointTwo.position = Input.mousePosition;
 			ShowCrosshair();
+			ShowZoom();
 			return;
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using SpinWorks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -88,7 +89,10 @@ namespace Tests
             s.Open("NMR Viewer");
             Load(s, "400", "10");
             string whole = s.Show("Canvas/SpectrumWindow/SpectrumTile");
-            s.Run($"press {Area} 680 500", "release 880 500"); // 8.5 to 6 ppm
+            s.Run($"press {Area} 680 500", "wait 0.1");
+            Assert.Contains("[line 2 points", s.Show(Area + "/CrossHairLineRenderer")); // the zoom window, not a crosshair
+            Assert.True(s.Find("Canvas/PointOne").activeSelf && s.Find("Canvas/PointTwo").activeSelf);
+            s.Run("release 880 500"); // 8.5 to 6 ppm
             Assert.Equal(new[] { "8", "7.5", "7", "6.5" }, Labels(s));
             Assert.Contains("[line 1025 points x 0..1 y 0..1]", s.Show("Canvas/SpectrumWindow/SpectrumTile"));
             Assert.Contains("\"7.260\"", Ppm(s, 955f));
@@ -114,6 +118,28 @@ namespace Tests
             Assert.Contains("\"Not able to open 1r file.\\nCould not find file", s.Show("ModalWindow(Clone)"));
             s.Run("click Canvas/LoadFile", "click " + B + "Buttons/Close", "wait 0.1");
             Assert.Empty(Host.Exceptions);
+        }
+
+        static int FileUtil(string method, params object[] args) =>
+            (int)typeof(global_par).Assembly.GetType("SpinWorks.file_util").GetMethod(method).Invoke(null, args);
+
+        [Fact]
+        public void ProcessedDataSavedIn1DAnd2DIsReadBackAsSaved()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName + Path.DirectorySeparatorChar;
+            data_par Q(int si) => new data_par { data_type = 0, SI = si, data_folder = dir };
+            var gp = new global_par { data_array = new[] { 1.5, -2 }, i_data_array = new[] { 3.0, 4 } };
+            var back = new global_par();
+            Assert.Equal(32, FileUtil("save_proc_1D", gp, Q(2)));
+            Assert.Equal(32, FileUtil("read_proc_1D", back, new data_par(), Q(16384)));
+            Assert.Equal(gp.i_data_array, back.i_data_array);
+            // 2D data above 2e9 is stored divided by a scale factor: each quadrant, as the reader multiplies each
+            gp = new global_par { data_max_2D = 4e9, irows_real = new float[,] { { 1e9f } } };
+            back = new global_par { irows_real = new float[1, 1] };
+            FileUtil("save_proc_2D", false, gp, Q(1), Q(1));
+            FileUtil("read_proc_2D", back, new data_par(), new data_par(), Q(1), Q(1));
+            Assert.Equal(1e9f, back.irows_real[0, 0]);
+            Directory.Delete(dir, true);
         }
     }
 }

@@ -122,8 +122,6 @@ namespace SpinWorks
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "data_max= {0:F2}", gp.data_max));
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "freq1= {0:F4}", gp.freq1));
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "freq2= {0:F4}", gp.freq2));
-                // integ_scale is read back into gp.spect_scale, not gp.integ_scale. Keep both ends
-                // in step if either one changes.
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "integ_scale= {0:F12}", gp.integ_scale));
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "integ_cal= {0:F12}", gp.integ_cal));
                 ini_writer.WriteLine(String.Format(SW_main.num_format, "roi1_freq1= {0:F4}", gp.roi_1_f2_left));
@@ -243,11 +241,11 @@ namespace SpinWorks
         }
 
         /// <summary>
-        /// Reads processed 1D data from parm.txt (settings), 1r (real) and 1i (imaginary) in
-        /// q.data_folder. It updates gp, p and q and returns the number of bytes read. It returns
-        /// -1 for a data type other than 0 or 1, -2 if parm.txt is missing, -3 on a bad parameter
-        /// line or an unopenable 1r, -4 on a short 1r, -5 if 1i cannot be opened, and -6 on a short
-        /// 1i.
+        /// Reads processed 1D data from 1D_par (settings), 1D_real (real) and 1D_imag (imaginary)
+        /// in q.data_folder. It updates gp, p and q and returns the number of bytes read. It returns
+        /// -1 for a data type other than 0 or 1, -2 if 1D_par is missing, -3 on a bad parameter
+        /// line or an unopenable 1D_real, -4 on a short 1D_real, -5 if 1D_imag cannot be opened,
+        /// and -6 on a short 1D_imag.
         /// </summary>
         public static int read_proc_1D(global_par gp, data_par p, data_par q)
         {
@@ -281,11 +279,9 @@ namespace SpinWorks
             if (q.data_type != 0 && q.data_type != 1)          
                 return -1;
 
-            // These names (1r, 1i, parm.txt) differ from the 1D_real, 1D_imag and 1D_par files
-            // written by save_proc_1D.
-            String p_array = String.Format("{0}1r", q.data_folder);
-            String p_array_imag = String.Format("{0}1i", q.data_folder);
-            String p_param = String.Format("{0}parm.txt", q.data_folder);
+            String p_array = String.Format("{0}1D_real", q.data_folder);
+            String p_array_imag = String.Format("{0}1D_imag", q.data_folder);
+            String p_param = String.Format("{0}1D_par", q.data_folder);
 
             //
             // get the parameters
@@ -429,7 +425,7 @@ namespace SpinWorks
                     try
                     {
                         if (Equals(parameter[0], "integ_scale"))
-                            gp.spect_scale = System.Convert.ToDouble(parameter[1], provider);
+                            gp.integ_scale = System.Convert.ToDouble(parameter[1], provider);
                     }
                     catch (Exception e)
                     {
@@ -1150,8 +1146,7 @@ namespace SpinWorks
                         for (i = 0; i < q_f1.SI; i++)
                             for (j = 0; j < q.SI; j++)
                             {
-                                // The ir and ii quadrants are written without dividing by sc_fact.
-                                bw.Write((Int32)(gp.irows_real[i, j]));
+                                bw.Write((Int32)(gp.irows_real[i, j] / sc_fact));
                                 num_bytes += 4;
                             }
                     }
@@ -1189,7 +1184,7 @@ namespace SpinWorks
                         for (i = 0; i < q_f1.SI; i++)
                             for (j = 0; j < q.SI; j++)
                             {
-                                bw.Write((Int32)(gp.irows_imag[i, j]));
+                                bw.Write((Int32)(gp.irows_imag[i, j] / sc_fact));
                                 num_bytes += 4;
                             }
                     }

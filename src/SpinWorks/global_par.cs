@@ -39,7 +39,6 @@ namespace SpinWorks
 
         //scaling
         public double expt_scale;         //Vertical scale of the spectrum
-        public double spect_scale;        //Integral scale as read back from 1D_par/parm.txt
         public double integ_scale;        //Integral scale
         public double integ_cal;          //Integral calibration
         public double data_max;           //Maximum of the 1D data
