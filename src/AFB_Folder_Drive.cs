@@ -74,15 +74,20 @@ public class AFB_File : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
                 byte[] fileData = File.ReadAllBytes(FileInf.FullName);
 
                 // The 2x2 size is a placeholder; LoadImage resizes the texture to the decoded
-                // image. A new texture is made on each hover.
+                // image. A new texture is made on each hover, and the last one destroyed.
+                Destroy(AFBInstance.PreviewImage.texture);
                 Texture2D tex = new Texture2D(2, 2);
-                tex.LoadImage(fileData);
+                // A format LoadImage cannot decode (tif) shows the text too.
+                if (!tex.LoadImage(fileData))
+                {
+                    AFBInstance.PreviewText.gameObject.SetActive(true);
+                }
 
                 AFBInstance.PreviewImage.texture = tex;
             }
             catch
             {
-                // The text shows when reading the file throws; the preview group is already
+                // The text also shows when reading the file throws; the preview group is already
                 // active.
                 AFBInstance.PreviewText.gameObject.SetActive(true);
             }

@@ -75,9 +75,8 @@ public class AndroidFileBrowser : MonoBehaviour {
         if (DisplayMessage.text != string.Empty)
         {
             // The timer only runs while a message is shown and ClearView resets it, so a message
-            // stays about clear_message_delay seconds; it adds the fixed step, not the frame time,
-            // so the real wait depends on frame rate.
-            counter += Time.fixedDeltaTime;
+            // stays about clear_message_delay seconds.
+            counter += Time.deltaTime;
         }
 
         // Clearing the message also zeroes counter through DisplayTextmessage, so this fires once
@@ -132,6 +131,18 @@ public class AndroidFileBrowser : MonoBehaviour {
         }
         else
         {
+            // As a folder tile does, the parent is listed first so an access error shows as a
+            // message instead of leaving an empty view.
+            try
+            {
+                currentDirectory.Parent.GetDirectories();
+            }
+            catch (Exception e)
+            {
+                DisplayTextmessage(e.Message);
+                return;
+            }
+
             currentDirectory = currentDirectory.Parent;
             UpdateView();
         }
@@ -193,8 +204,8 @@ public class AndroidFileBrowser : MonoBehaviour {
         ClearView();
 
         RootMessage.text = "Current directory: " + currentDirectory.Name;
-        // GetDirectories and GetFiles can throw on unreadable folders; folder tiles check access
-        // on click before setting currentDirectory.
+        // GetDirectories and GetFiles can throw on unreadable folders; folder tiles and Up check
+        // access before setting currentDirectory.
         _directories = currentDirectory.GetDirectories();
         //Apply conditional naming for folders.
         if (UseConditional == ConditionalNaming.Folder)

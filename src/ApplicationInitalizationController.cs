@@ -4,17 +4,16 @@ using UnityEngine.SceneManagement;
 public class ApplicationInitalizationController : MonoBehaviour
 {
     /// <summary>
-    /// Seconds left before the start screen is opened. It counts down by the fixed step once per
-    /// rendered frame, so the real wait depends on the frame rate.
+    /// Seconds left before the start screen is opened. It counts down by each frame's time.
     /// </summary>
     public float NextSceneLoadDelayTimer;
 
     void Update()
     {
-        // Once the timer reaches zero, the load call runs again on every later frame until the
-        // scene changes.
+        // Once the timer reaches zero, the load is asked for once and this script stops.
         if (NextSceneLoadDelayTimer <= 0)
         {
+            enabled = false;
             if (ChemAidSettings.DefaultSceneON)
             {
                 SceneManager.LoadSceneAsync(ChemAidSettings.DefaultScene);
@@ -28,7 +27,7 @@ public class ApplicationInitalizationController : MonoBehaviour
         }
         else
         {
-            NextSceneLoadDelayTimer -= Time.fixedDeltaTime;
+            NextSceneLoadDelayTimer -= Time.deltaTime;
         }
     }
 }

@@ -35,6 +35,11 @@ public class IdleController : MonoBehaviour {
         SceneManager.sceneLoaded += OnSceneLoad;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoad;
+    }
+
     // Idle timer is reset after every scene reload.
     void OnSceneLoad(Scene scene, LoadSceneMode sceneMode)
     {
@@ -72,8 +77,7 @@ public class IdleController : MonoBehaviour {
             }
             else
             {
-                // This uses the fixed step per rendered frame, not the real elapsed time.
-                tempTimer -= Time.fixedDeltaTime;
+                tempTimer -= Time.deltaTime;
             }
 
             // The thresholds are in seconds. A configured timer of 30 or less shows the first

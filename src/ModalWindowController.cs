@@ -26,6 +26,8 @@ public class ModalWindowController : MonoBehaviour
 		this.yesEvent = yesEvent;
 		this.noEvent = noEvent;
 		this.cancelEvent = cancelEvent;
+		// A new message on a reused window stops an earlier status message's pending close.
+		CancelInvoke("CloseModalWindow");
 		Sprite = icon;
 		Message = message;
 		Buttons = buttons;
@@ -126,9 +128,9 @@ public class ModalWindowController : MonoBehaviour
 
 	public void UpdateButtons(bool withButtons)
 	{
-		// The array is rebuilt from the container each time, so buttons passed to
-		// SetModalWindowData are replaced here.
-		Buttons = ButtonsContainer.GetComponentsInChildren<Button>();
+		// The array is rebuilt from the container each time, hidden buttons included, so buttons
+		// passed to SetModalWindowData are replaced here.
+		Buttons = ButtonsContainer.GetComponentsInChildren<Button>(true);
 
 		if (withButtons == true)
 		{

@@ -77,12 +77,17 @@ namespace Tests
         [Fact]
         public void ClosingWithoutPickingEndsTheWaitAndTheSortIsKept()
         {
-            using var s = Scene(out _);
+            using var s = Scene(out string dir);
             s.Run("click Canvas/Browse", "click " + B + "Buttons/Size", "click " + B + "Buttons/Size", "click " + B + "Buttons/Close");
             Assert.Equal("no file chosen", Caller.Result);
             Assert.DoesNotContain("AFBPanel", s.Show());
             s.Run("click Canvas/Browse", "click " + B + "Buttons/Up");
             Assert.Equal(new[] { "sub", "c.dat", "a.txt", "b.png" }, Tiles(s));
+            s.Run("click " + B + "Files/Viewport/Content/sub");
+            Directory.Delete(dir, true); // the shown folder's parent goes, so Up cannot list it
+            s.Run("click " + B + "Buttons/Up");
+            Assert.Equal(new[] { "deep.txt" }, Tiles(s));
+            Assert.Contains("Current directory: sub", s.Show(B + "RootMessage"));
         }
 
         [Fact]
@@ -108,6 +113,9 @@ namespace Tests
             s.Run("click " + B + "Buttons/Close", "click Canvas/Browse", "click " + B + "Buttons/Up");
             Host.RunFrame(() => Host.PointAt(s.Find(B + "Files/Viewport/Content/b.png"), Vector2.zero));
             Assert.Contains("[image 2x2]", s.Show(B + "Preview"));
+            Texture first = s.Find(B + "Preview/Image").GetComponent<RawImage>().texture;
+            Host.RunFrame(() => { Host.PointAt(null, Vector2.zero); Host.PointAt(s.Find(B + "Files/Viewport/Content/b.png"), Vector2.zero); });
+            Assert.True(first == null); // the last preview's texture is released
             Assert.Empty(Host.Exceptions);
         }
     }

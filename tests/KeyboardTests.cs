@@ -29,6 +29,8 @@ namespace Tests
             Assert.Contains("Caption  \"Mass\"", s.Show(P));
             Press(s, "Keys/1", "Keys/2", "Keys/3", "Keys/Backspace", "Keys/5", "Keys/MoveLeft", "Keys/.");
             Assert.Contains("[input \"12.▁5\"]", s.Show(P));
+            Host.RunFrame(() => { var f = s.Find(P + "/InputField").GetComponent<UnityEngine.UI.InputField>(); f.caretPosition = 5; f.EndEdit(); }); // a tap at the end
+            Assert.Contains("[input \"12.5▁\"]", s.Show(P));
             Press(s, "Accept");
             Assert.Equal(12.5f, got);
             Assert.DoesNotContain("Panel", s.Show());

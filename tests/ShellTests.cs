@@ -28,6 +28,13 @@ namespace Tests
             Assert.Contains("\"Hi\"", s.Show(MW));
             s.Run("wait 0.2");
             Assert.Null(s.Player.TryFind(MW));
+            Host.RunFrame(() => ModalWindowInitializer.ShowMessageCustomButton("Done", "Got it"));
+            Host.RunFrame(() => ModalWindowInitializer.ShowMessage("Saved"));
+            Host.RunFrame(() => ModalWindowInitializer.ShowMessageWithButtons("Sure?", () => said = "yes", () => said = "no"));
+            s.Run("wait 2"); // a dialog over earlier messages keeps its three buttons and stays until answered
+            Assert.Equal(3, s.Find(MW + "/Window/Buttons").transform.childCount);
+            s.Run("click " + Btn + "No");
+            Assert.Equal("no", said);
         }
 
         [Fact]

@@ -111,7 +111,9 @@ namespace VKeyboard
 
         public void SetPositionBasedOnCaret()
         {
-            CARETPOSITION = Input_Field.caretPosition;
+            // The field's caret counts the marker, which the position leaves out, so a caret past
+            // the marker is one less.
+            CARETPOSITION = Input_Field.caretPosition > _position ? Input_Field.caretPosition - 1 : Input_Field.caretPosition;
         }
 
         #region Placing Elements
