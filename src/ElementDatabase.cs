@@ -11,7 +11,7 @@ public sealed class ElementDatabase : MonoBehaviour
 	public List<Element> Elements { get; set; }
 	public List<Isotope> Isotopes { get; set; }
 
-	public ElementDatabase () {
+	private void Awake () {
 		// Each step stops the chain on failure, so isotopes are linked only when both lists are
 		// non-empty.
 		GenerateElements ();

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using ChemPlayer;
 using UnityEngine;
 using Xunit;
 
@@ -61,7 +63,7 @@ namespace Tests
             Assert.Contains("\"16000 mM\"", Show(s, R + "ResultTextObject"));
             s.Run("click " + R + "ReadoutTextObject");
             Enter(s, ".000039");
-            Assert.Contains("\"0.78 mM\"", Show(s, R + "ResultTextObject")); // a float printed with 7 digits, not 0.78000003
+            Assert.Contains("\"780 µM\"", Show(s, R + "ResultTextObject")); // the largest prefix that keeps it at 1 or more
         }
 
         [Fact]
@@ -138,6 +140,18 @@ namespace Tests
             Add(s, "Zn", "3", "1");
             Assert.Contains("[dropdown 0: Zn: 3x+1]", Show(s, C + "CC_list_dropdown"));
             Assert.Contains("\"3x + 1\"", Show(s, C + "CalibrationCurveTextObject"));
+            s.Restart();
+            s.Open("CalibrationCurve");
+            Assert.Contains("[dropdown 0: Zn: 3x+1]", Show(s, C + "CC_list_dropdown"));
+        }
+
+        [Fact]
+        public void ACurveAddedAfterAnUnreadableFileIsKept()
+        {
+            using var s = new Session();
+            File.WriteAllText(Path.Combine(s.DataPath, CalibrationCurveScene.CurvesFile), "not a save file");
+            s.Open("CalibrationCurve");
+            Add(s, "Zn", "3", "1");
             s.Restart();
             s.Open("CalibrationCurve");
             Assert.Contains("[dropdown 0: Zn: 3x+1]", Show(s, C + "CC_list_dropdown"));

@@ -547,19 +547,19 @@ namespace CalibrationCurvePanel
 
             float calc_result = (float)result.Value;
 
-            if (calc_result < Mathf.Pow(10, -9))
+            if (calc_result < Mathf.Pow(10, -6))
             {
                 resultSI = SIprefixes[3] + "M";
                 resultEnum = prefixesEnum.nano;
                 return (calc_result * Mathf.Pow(10, 9)).ToString("G7") + " " + resultSI;
             }
-            else if (calc_result < Mathf.Pow(10, -6))
+            else if (calc_result < Mathf.Pow(10, -3))
             {
                 resultSI = SIprefixes[2] + "M";
                 resultEnum = prefixesEnum.micro;
                 return (calc_result * Mathf.Pow(10, 6)).ToString("G7") + " " + resultSI;
             }
-            else if (calc_result < Mathf.Pow(10, -3))
+            else if (calc_result < 1)
             {
                 resultSI = SIprefixes[1] + "M";
                 resultEnum = prefixesEnum.mili;

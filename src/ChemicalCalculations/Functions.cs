@@ -524,7 +524,7 @@ namespace ChemicalCalculations
         /// </summary>
         public static string RemoveLastElement(string input)
         {
-            char[] charArray = input.ToCharArray();
+            char[] charArray = input?.ToCharArray();
             char currentChar = ' ';
 
             // Null and empty input are returned unchanged.

@@ -130,8 +130,8 @@ namespace ChemicalEntity
 				Debug.Log ("ElementsDatabaseInitializer: FullInitialization -> File does not exist");
 			}
 
-			// Returns null on failure, and the loop below then throws if there are elements.
-			isotopes = GenerateIsotopesDatabase ();
+			// Returns null on failure, and the elements then keep the empty isotope list.
+			isotopes = GenerateIsotopesDatabase () ?? isotopes;
 
 			for (int i = 0; i < elements.Count; i++) {
 				T e = elements [i];

@@ -46,11 +46,10 @@ namespace ChemicalEntity
 				double weight = Sequence [i].MolecularWeight;
                 sum += weight;
             }
-			// Subtracts one water per residue, then a further 2.01588, and adds both terminal
-			// groups; with a null terminus this throws. Example: two residues of 100 each with
-			// terminal groups of 1.00794 and 17.00734 give 200 - 36.03056 - 2.01588 + 18.01528 =
-			// 179.96884.
-			sum = sum - Sequence.Count * 18.01528 - 2.01588 + N_terminus.MolecularWeight + C_terminus.MolecularWeight;
+			// Subtracts one water per residue and adds both terminal groups; with a null terminus
+			// this throws. Example: two residues of 100 each with terminal groups of 1.00794 and
+			// 17.00734 give 200 - 36.03056 + 18.01528 = 181.98472.
+			sum = sum - Sequence.Count * 18.01528 + N_terminus.MolecularWeight + C_terminus.MolecularWeight;
             return sum;
         }
     }

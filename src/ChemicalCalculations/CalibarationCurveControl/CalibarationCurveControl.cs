@@ -75,10 +75,9 @@ namespace ChemicalCalculations.CalibarationCurveControl
         {
             BinaryFormatter bf = new BinaryFormatter();
             string dataPath = Path.Combine(path, fileName);
-            // OpenOrCreate does not truncate, so a shorter write leaves old trailing bytes in the
-            // file. The stream is also not closed if Serialize throws.
-            FileStream file = File.Open(dataPath,
-                                        FileMode.OpenOrCreate);
+            // Create truncates an existing file; the stream is closed also if Serialize throws.
+            using FileStream file = File.Open(dataPath,
+                                              FileMode.Create);
             bf.Serialize(file,
                          calibrationCurves);
             file.Close();
@@ -99,7 +98,7 @@ namespace ChemicalCalculations.CalibarationCurveControl
 
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new CalibrationCurveBinder();
-            FileStream file = File.Open(dataPath, FileMode.Open);
+            using FileStream file = File.Open(dataPath, FileMode.Open);
 
             // If the root object is not an array, the result is null while the method still
             // returns true.

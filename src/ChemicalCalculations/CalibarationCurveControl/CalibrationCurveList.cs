@@ -16,9 +16,8 @@ namespace ChemicalCalculations.CalibarationCurveControl
 		{
 			var formatter = new BinaryFormatter ();
 			string currentPath = Path.Combine (path, fileName);
-			// OpenOrCreate does not truncate, so a shorter list written over a longer file leaves
-			// old trailing bytes after the new data.
-			var file = File.Open (currentPath, FileMode.OpenOrCreate);
+			// Create truncates an existing file; the stream is closed also if Serialize throws.
+			using var file = File.Open (currentPath, FileMode.Create);
 			formatter.Serialize (file, calibrationCurves);
 			file.Close ();
 			// Only checks that the file exists afterwards; a failed Serialize throws before
@@ -37,7 +36,7 @@ namespace ChemicalCalculations.CalibarationCurveControl
 				var formatter = new BinaryFormatter ();
 				// The binder limits which types the stream may name before any object is built.
 				formatter.Binder = new CalibrationCurveBinder ();
-				var file = File.Open (currentPath, FileMode.Open);
+				using var file = File.Open (currentPath, FileMode.Open);
 				// The cast throws if the file holds anything other than a List of
 				// CalibrationCurve.
 				calibrationCurves = ((List<CalibrationCurve>)formatter.Deserialize (file));
