@@ -757,16 +757,14 @@ namespace FeatureDetection
 
             Color32[] kernel;
             int kernel_center_index = 0;
-            // The helper rounds the window to an odd size of at least 3, so the average divides by
-            // that window's area: 4 gives 3 x 3.
-            int kernel_size = Mathf.Max(3, ((kernel_window % 2) != 0) ? kernel_window : kernel_window - 1);
-            int total_kernel_area = kernel_size * kernel_size;
 
             for (int kernel_x = 0; kernel_x < width; kernel_x++)
             {
                 for (int kernel_y = 0; kernel_y < height; kernel_y++)
                 {
                     kernel_center_index = kernel_y * width + kernel_x;
+                    // The helper rounds the window to an odd size of at least 3, so the average divides
+                    // by the real length: 4 gives 3 x 3.
                     kernel = GetKernelValuesSafe(pixels, width, height, kernel_center_index, kernel_window);
                     int sum_blue = 0;
                     int sum_green = 0;
@@ -781,9 +779,9 @@ namespace FeatureDetection
                         sum_green += col.g;
                         sum_blue += col.b;
                     }
-                    average_red = sum_red / total_kernel_area;
-                    average_green = sum_green / total_kernel_area;
-                    average_blue = sum_blue / total_kernel_area;
+                    average_red = sum_red / kernel.Length;
+                    average_green = sum_green / kernel.Length;
+                    average_blue = sum_blue / kernel.Length;
                     new_pixels[kernel_center_index] = new Color32((byte)average_red, (byte)average_green, (byte)average_blue, pixels[kernel_center_index].a);
                 }
             }
