@@ -31,7 +31,6 @@ namespace Tests
             return s;
         }
         static string Stains(Session s) => s.Show("Canvas/RecipeAdvancedGroup");
-        static void Clean(Session s) { string d = Path.Combine(s.DataPath, "TLCStains"); if (Directory.Exists(d)) Directory.Delete(d, true); }
 
         [Fact]
         public void CameraStreamsThenTakesThePictureAndEnablesTheFilters()
@@ -152,7 +151,6 @@ namespace Tests
             Assert.Empty(Directory.GetFiles(Path.Combine(s.DataPath, "TLCStains")));
             s.Run("wait 2", "click Canvas/RemoveLocalDatabase");
             Assert.Contains("There is no user copy", s.Show(MW));
-            Clean(s);
         }
 
         [Fact]
@@ -174,7 +172,6 @@ namespace Tests
             s.Open("TLCStains");
             Assert.Contains("Local database failed to load", s.Show(MW));
             Assert.Contains("Ninhydrin", s.Show("Canvas/Stains"));
-            Clean(s);
         }
     }
 }
