@@ -52,20 +52,20 @@ public class BicubicInterpolation
                 for (int i = -1; i < 3; i++)
                 {
                     double cardinalFactY = BiCubicKernel(dy - i);
-                    int len = cy + i;
+                    int row = cy + i;
                     // Clamp the row to the valid range so the four-tap window can reach past the
                     // edges.
-                    if (len < 0) len = 0;
-                    if (len > maxY) len = maxY;
+                    if (row < 0) row = 0;
+                    if (row > maxY) row = maxY;
 
                     for (int j = -1; j < 3; j++)
                     {
                         double cardinalFactX = cardinalFactY * BiCubicKernel(j - dx);
-                        int val = cx + j;
-                        if (val < 0) val = 0;
-                        if (val > maxX) val = maxX;
+                        int column = cx + j;
+                        if (column < 0) column = 0;
+                        if (column > maxX) column = maxX;
 
-                        result += cardinalFactX * input[val, len];
+                        result += cardinalFactX * input[column, row];
                     }
                 }
                 output[x, y] = Math.Max(0, Math.Min(1, result));
@@ -97,11 +97,11 @@ public class BicubicInterpolation
             {
                 double cardinalFactX = BiCubicKernel(j - dx);
 
-                int val = cx + j;
-                if (val < 0) val = 0;
-                if (val > maxX) val = maxX;
+                int column = cx + j;
+                if (column < 0) column = 0;
+                if (column > maxX) column = maxX;
 
-                result += cardinalFactX * input[val];
+                result += cardinalFactX * input[column];
             }
 
             // There is no clamp here, unlike the 2D version, so the kernel's negative lobes can
