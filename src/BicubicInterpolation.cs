@@ -30,8 +30,8 @@ public class BicubicInterpolation
 
         // The ratio is greater than 1 when shrinking. For example, 8192 points down to 4096 gives
         // a ratio of 2, so each output sample reads around every second input sample.
-        double ratioWidth = (double)width / (double)desired_width;
-        double ratioHeight = (double)height / (double)desired_height;
+        double ratioWidth = (double)width / desired_width;
+        double ratioHeight = (double)height / desired_height;
 
         double[,] output = new double[desired_width, desired_height];
         for (int y = 0; y < desired_height; y++)
@@ -81,7 +81,7 @@ public class BicubicInterpolation
     {
         // new_length must be greater than 0, or the ratio becomes infinite.
         int old_length = input.Length;
-        double ratio = (double)old_length / (double)new_length;
+        double ratio = (double)old_length / new_length;
         int maxX = old_length - 1;
 
         double[] output = new double[new_length];

@@ -28,7 +28,7 @@ public class TLCSpotSpawner : MonoBehaviour, IPointerUpHandler, IPointerDownHand
         if (Input.touchCount > 1) return;
         if (StreamControllerInstance.isResizing) return;
 
-        GameObject instantiatedSpot = Instantiate(TLCSpotPrefab, TLCSpotContainer) as GameObject;
+        GameObject instantiatedSpot = Instantiate(TLCSpotPrefab, TLCSpotContainer);
         instantiatedSpot.transform.position = eventData.pressPosition;
         // Scale is reset to one after parenting, so the spot keeps its prefab size.
         instantiatedSpot.GetComponent<RectTransform>().localScale = Vector3.one;

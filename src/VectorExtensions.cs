@@ -8,7 +8,7 @@ public static class VectorExtensions {
     public static Vector2[] ToVector2(this double[] data_points) {
         // The array index becomes x and the value becomes y, so {3.5, 7} gives (0, 3.5) and (1,
         // 7).
-        Vector2[] vector_array = data_points.Select((value, index) => new Vector2((float)index, (float)value)).ToArray();
+        Vector2[] vector_array = data_points.Select((value, index) => new Vector2(index, (float)value)).ToArray();
         return vector_array;
     }
 
@@ -297,7 +297,7 @@ public static class VectorExtensions {
         // are returned.
         for (int i = startIndex, linePlotCount = lastIndex + 1; i < linePlotCount; i++) {
             if (bitArray[i - startIndex])
-                newPoints.Add((Vector2)points[i]);
+                newPoints.Add(points[i]);
         }
         return newPoints.ToArray();
     }

@@ -248,7 +248,7 @@ namespace FeatureDetection
                     (byte)random.Next(0, 256),
                     (byte)random.Next(0, 256),
                     (byte)random.Next(0, 256),
-                    (byte)255
+                    255
                 );
             }
 
@@ -283,7 +283,7 @@ namespace FeatureDetection
                     (byte)random.Next(0, 256),
                     (byte)random.Next(0, 256),
                     (byte)random.Next(0, 256),
-                    (byte)255
+                    255
                 );
 
                 // This overwrites the color of each point in the shared map, so the source colors

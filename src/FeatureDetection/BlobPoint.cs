@@ -108,7 +108,7 @@ namespace FeatureDetection
         public object Clone()
         {
             // A shallow copy; Color is a struct, so the fields are copied and nothing is shared.
-            return (BlobPoint)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
 
         #endregion

@@ -677,7 +677,7 @@ namespace FeatureDetection
                     // also avoids dividing by zero.
                     if (length > 0)
                     {
-                        float col = sum / (float)(length);
+                        float col = sum / length;
                         Color final_col = new Color(col, col, col, pixels[kernel_index].a);
                         new_pixels[kernel_index] = final_col;
                     }
@@ -729,7 +729,7 @@ namespace FeatureDetection
                     {
                         sum += kernel[i];
                     }
-                    average = sum / (float)kernel.Length;
+                    average = sum / kernel.Length;
                     new_pixels[kernel_center_index] = new Color(average, average, average, pixels[kernel_center_index].a);
                 }
             }
