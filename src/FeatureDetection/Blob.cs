@@ -128,14 +128,14 @@ public partial class Blob
         /// <summary>
         /// Adds a BlobPoint to this blob.
         /// </summary>
-        public void AddPoint(BlobPoint blob)
+        public void AddPoint(BlobPoint point)
         {
             // List.Contains makes each add linear in the blob size; adding n points one by one
             // costs O(n²).
-            if (points.Contains(blob))
+            if (points.Contains(point))
                 return;
             else
-                points.Add(blob);
+                points.Add(point);
         }
 
         /// <summary>
@@ -422,10 +422,10 @@ public partial class Blob
             if (blob_points.Count == 0)
                 return;
 
-            foreach (BlobPoint blob in blob_points)
+            foreach (BlobPoint point in blob_points)
             {
-                int tmpX = blob.X;
-                int tmpY = blob.Y;
+                int tmpX = point.X;
+                int tmpY = point.Y;
                 if (tmpX < minx)
                     minx = tmpX;
                 if (tmpX > maxx)
