@@ -404,7 +404,6 @@ public class TLCStainsController : MonoBehaviour
         string NewRecipe = UpdatedRecipe(modifiedRecipeValues);
 
         //split the new recipe into new lines
-        recipeLines = new string[recipeValues.Length];
         // Lines are split on ';' after the values are substituted. The text controllers below are
         // attached by line index, on the assumption of one value per line.
         recipeLines = NewRecipe.Split(';');
@@ -468,9 +467,7 @@ public class TLCStainsController : MonoBehaviour
             Match match = m[i];
             // Parsed with the invariant culture to match the dot required by the pattern, whatever
             // the device locale.
-            float FloatVal = float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture);
-
-            recipeValues[i] = FloatVal;
+            recipeValues[i] = float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture);
         }
 
         return true;

@@ -8,8 +8,7 @@ public static class VectorExtensions {
     public static Vector2[] ToVector2(this double[] data_points) {
         // The array index becomes x and the value becomes y, so {3.5, 7} gives (0, 3.5) and (1,
         // 7).
-        Vector2[] vector_array = data_points.Select((value, index) => new Vector2(index, (float)value)).ToArray();
-        return vector_array;
+        return data_points.Select((value, index) => new Vector2(index, (float)value)).ToArray();
     }
 
     public static Vector2[] RemoveFlatAngles(this Vector2[] data_points, int half_window, float min_angle = 0f) {

@@ -354,9 +354,7 @@ public partial class Blob
                 }
             }
 
-            BlobPoint swap = points[index];
-
-            return swap;
+            return points[index];
         }
 
         /// <summary>

@@ -232,7 +232,6 @@ namespace FeatureDetection
         /// </summary>
         public Texture2D VisualizeGroups()
         {
-            int blobsCount = this.BlobsCount;
             // With no blobs this returns the source texture itself, not a copy.
             if (this.BlobsCount == 0)
                 return this.Texture;

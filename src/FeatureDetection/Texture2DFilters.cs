@@ -237,8 +237,7 @@ namespace FeatureDetection
         {
             int width = texture.width;
             int height = texture.height;
-            Color[] tex_pixels_source = new Color[width * height];
-            tex_pixels_source = texture.GetPixels();
+            Color[] tex_pixels_source = texture.GetPixels();
             Color[] tex_pixels_dest = new Color[width * height];
 
             tolerance_red_channel = Mathf.Clamp01(tolerance_red_channel);
@@ -333,8 +332,7 @@ namespace FeatureDetection
 
             int width = texture.width;
             int height = texture.height;
-            Color[] tex_pixels_source = new Color[width * height];
-            tex_pixels_source = texture.GetPixels();
+            Color[] tex_pixels_source = texture.GetPixels();
             Color[] tex_pixels_dest = new Color[width * height];
             color_tolerance = Mathf.Clamp01(color_tolerance);
 

@@ -27,8 +27,7 @@ namespace FeatureDetection
             }
             // Midpoint of the extremes. For example, greys 0.2 and 0.8 give 0.5, whatever lies
             // between them.
-            var average = (lightest + darkest) / 2;
-            return average;
+            return (lightest + darkest) / 2;
         }
 
         public static float LightDarkAverage(Color[] pixels)
@@ -43,8 +42,7 @@ namespace FeatureDetection
                 if (gs < darkest)
                     darkest = gs;
             }
-            var average = (lightest + darkest) / 2;
-            return average;
+            return (lightest + darkest) / 2;
         }
 
         /// <summary>
@@ -129,10 +127,9 @@ namespace FeatureDetection
                 WK1 = WK1 - prob_table[i];
                 _grand_mean1 = _grand_mean1 + i * prob_table[i];
 
-                var s = WK;
                 // While the leading bins are empty WK is 0, so the sum is kept as is instead of
                 // dividing by zero.
-                _grand_mean1 = s == 0 ? _grand_mean1 : _grand_mean1 / s;
+                _grand_mean1 = WK == 0 ? _grand_mean1 : _grand_mean1 / WK;
             }
             return optimumThrLevel;
 
