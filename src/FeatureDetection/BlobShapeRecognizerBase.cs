@@ -48,26 +48,25 @@ namespace FeatureDetection
             // 4.
             radius = (dif.x + dif.y) / 4;
 
-            // Despite the name, this holds the mean absolute deviation from the radius, not a
-            // variance.
-            float variance = 0;
+            // The mean absolute deviation of the points' distances from the radius.
+            float meanDeviation = 0;
             for (int i = 0; i < n; i++)
             {
                 float dx = center.x - points[i].x;
                 float dy = center.y - points[i].y;
-                float vsqr = Mathf.Sqrt(dx * dx + dy * dy);
-                float deviation = Mathf.Abs(vsqr - radius);
+                float distance = Mathf.Sqrt(dx * dx + dy * dy);
+                float deviation = Mathf.Abs(distance - radius);
 
-                variance += deviation;
+                meanDeviation += deviation;
             }
 
-            variance /= n;
+            meanDeviation /= n;
 
             // The tolerance is the larger of the floor and a share of the mean diameter: 10 by 6
             // with 0.03 gives max(0.5, 0.24) = 0.5.
-            float standardDeviation = Mathf.Max(minAcceptableDeviation, ((dif.x + dif.y) / 2) * relativeDeviationLimit);
+            float tolerance = Mathf.Max(minAcceptableDeviation, ((dif.x + dif.y) / 2) * relativeDeviationLimit);
 
-            if (variance <= standardDeviation)
+            if (meanDeviation <= tolerance)
                 return true;
 
             return false;
