@@ -251,7 +251,7 @@ namespace FeatureDetection
                 );
             }
 
-            Color32[] c = new Color32[this.pixels.Length];
+            Color32[] new_pixels = new Color32[this.pixels.Length];
 
             for (int j = 0; j < height; j++)
             {
@@ -261,12 +261,12 @@ namespace FeatureDetection
                     int label = BlobPoints[i, j].Label;
 
                     // Labels of 0 and -1 (background and removed interior) are painted white.
-                    c[idx] = (label <= 0) ? white : colors[label - 1];
+                    new_pixels[idx] = (label <= 0) ? white : colors[label - 1];
                 }
             }
 
             Texture2D new_texture = new Texture2D(width, height, TextureFormat.RGBA32, false);
-            new_texture.SetPixels32(c);
+            new_texture.SetPixels32(new_pixels);
             new_texture.Apply();
             return new_texture;
         }

@@ -97,15 +97,15 @@ namespace FeatureDetection
             
 
 
-            int j, i;
+            int y, x;
             for (int l = 0; l < size; l++)
             {
                 // Row-major from GetPixels. For width 4, l = 9 gives x = 1, y = 2.
-                j = l / width;
-                i = l % width;
+                y = l / width;
+                x = l % width;
 
-                BlobPoint b_point = new BlobPoint(l, i, j, pixels[l]);
-                new_points[i, j] = b_point;
+                BlobPoint b_point = new BlobPoint(l, x, y, pixels[l]);
+                new_points[x, y] = b_point;
                 blobPoints.Add(b_point);
             }
 
@@ -135,11 +135,11 @@ namespace FeatureDetection
             Texture2D new_texture = new Texture2D(width, height, format, GenerateMipMaps);
 
             // Colors come from the points, so changes made by Blob.SetColor show up in the output.
-            Color[] c = new Color[size];
+            Color[] new_pixels = new Color[size];
             for (int i = 0 ; i < size ; i++)
-                c[i] = points[i].Color;
+                new_pixels[i] = points[i].Color;
 
-            new_texture.SetPixels(c);
+            new_texture.SetPixels(new_pixels);
             new_texture.Apply();
             return new_texture;
         }
