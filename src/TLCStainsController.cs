@@ -102,7 +102,7 @@ public class TLCStainsController : MonoBehaviour
     /// <summary>
     /// The local database filname
     /// </summary>
-    string local_databse_filename = "LocalTLCStainsDatabase.json";
+    string local_database_filename = "LocalTLCStainsDatabase.json";
 
     /// <summary>
     /// Path to the local database folder
@@ -132,7 +132,7 @@ public class TLCStainsController : MonoBehaviour
         local_database_path = Path.Combine(Application.persistentDataPath, "TLCStains");
 
         //create path to local file
-        local_database_fullpath = Path.Combine(local_database_path, local_databse_filename);
+        local_database_fullpath = Path.Combine(local_database_path, local_database_filename);
 
         //load database
         if (!LoadLocalDatabase())

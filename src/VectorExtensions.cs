@@ -250,9 +250,9 @@ public static class VectorExtensions {
         Simplification
     -------------------------------------------------*/
 
-    public static Vector2[] LinearInterpolation(this Vector2[] data, int newLenght) {
+    public static Vector2[] LinearInterpolation(this Vector2[] data, int newLength) {
 
-        Vector2[] linearInterpolatedPoints = new Vector2[newLenght];
+        Vector2[] linearInterpolatedPoints = new Vector2[newLength];
 
         //The first will always be the same
         linearInterpolatedPoints[0] = data[0];

@@ -578,10 +578,10 @@ namespace FeatureDetection
                     kernel_local_pos = 0;
                     for (int kernel_row = -kernel_half_size; kernel_row <= kernel_half_size; kernel_row++)
                     {
-                        for (int kernel_collumn = -kernel_half_size; kernel_collumn <= kernel_half_size; kernel_collumn++)
+                        for (int kernel_column = -kernel_half_size; kernel_column <= kernel_half_size; kernel_column++)
                         {
                             int offsetY = kernel_posY + kernel_row;
-                            int offsetX = kernel_posX + kernel_collumn;
+                            int offsetX = kernel_posX + kernel_column;
 
                             // OffsetX must be in range 0 (first pixel) through width-1 (last pixel)
                             if (offsetX < 0)
@@ -702,7 +702,7 @@ namespace FeatureDetection
         /// kernel_window - Size of area checked by algorithm, but larger value means slower math.
         /// generate_mipmaps - Generate mipmaps for new texture ?
         /// </summary>
-        public static Texture2D MeanBlurGrayscale(this Texture2D texture, int kernel_window = 3, bool generate_mipamaps = false)
+        public static Texture2D MeanBlurGrayscale(this Texture2D texture, int kernel_window = 3, bool generate_mipmaps = false)
         {
             int width = texture.width;
             int height = texture.height;
@@ -732,7 +732,7 @@ namespace FeatureDetection
                 }
             }
 
-            Texture2D final_texture = new Texture2D(width, height, TextureFormat.RGBA32, generate_mipamaps);
+            Texture2D final_texture = new Texture2D(width, height, TextureFormat.RGBA32, generate_mipmaps);
             final_texture.SetPixels(new_pixels);
             final_texture.Apply();
 
@@ -1077,10 +1077,10 @@ namespace FeatureDetection
 
             for (int kernel_row = -kernelHalfSize; kernel_row <= kernelHalfSize; kernel_row++)
             {
-                for (int kernel_collumn = -kernelHalfSize; kernel_collumn <= kernelHalfSize; kernel_collumn++)
+                for (int kernel_column = -kernelHalfSize; kernel_column <= kernelHalfSize; kernel_column++)
                 {
                     int offsetY = posY + kernel_row;
-                    int offsetX = posX + kernel_collumn;
+                    int offsetX = posX + kernel_column;
 
                     // OffsetX must be in range 0 (first pixel) through width-1 (last pixel)
                     if (offsetX < 0)
