@@ -245,8 +245,8 @@ public class TLCStainsController : MonoBehaviour
             return string.Empty;
         }
 
-        string FirstValue = string.Empty;
-        string SecondValue = string.Empty;
+        string prefix = string.Empty;
+        string subscript = string.Empty;
 
         // Starts at 1 because the first character is always the letter or ')'. Every digit from
         // the first one to the end is wrapped in one size tag.
@@ -254,9 +254,9 @@ public class TLCStainsController : MonoBehaviour
         {
             if (Char.IsDigit(m.Value[i]))
             {
-                FirstValue = m.Value.Substring(0, i);
+                prefix = m.Value.Substring(0, i);
 
-                SecondValue = "<size="
+                subscript = "<size="
                               + fontSize.ToString()
                               + ">"
                               + m.Value.Substring(i, m.Value.Length - i)
@@ -265,7 +265,7 @@ public class TLCStainsController : MonoBehaviour
             }
         }
 
-        return FirstValue + SecondValue;
+        return prefix + subscript;
     }
 
     /// <summary>
@@ -401,12 +401,12 @@ public class TLCStainsController : MonoBehaviour
         }
 
         //update the recipe
-        string NewRecipe = UpdatedRecipe(modifiedRecipeValues);
+        string newRecipe = UpdatedRecipe(modifiedRecipeValues);
 
         //split the new recipe into new lines
         // Lines are split on ';' after the values are substituted. The text controllers below are
         // attached by line index, on the assumption of one value per line.
-        recipeLines = NewRecipe.Split(';');
+        recipeLines = newRecipe.Split(';');
 
         //display a new recipe
         for (int i = 0; i < recipeLines.Length; i++)

@@ -359,14 +359,14 @@ public static class VectorExtensions {
 
         int data_length = data.Length;
 
-        string[] ultimate = new string[data_length];
+        string[] lines = new string[data_length];
 
         for (int i = 0; i < data_length; i++) {
             // Each line is "x y" separated by one space, formatted with the current culture.
-            ultimate[i] = data[i].x + " " + data[i].y;
+            lines[i] = data[i].x + " " + data[i].y;
         }
 
-        File.WriteAllLines(Path.Combine(path, name), ultimate);
+        File.WriteAllLines(Path.Combine(path, name), lines);
     }
 
 }
