@@ -1073,7 +1073,7 @@ namespace FeatureDetection
             int kernelSize = Mathf.Max(3, ((kernel_size % 2) != 0) ? kernel_size : kernel_size - 1);
             int kernelHalfSize = kernelSize / 2;
             T[] kernel = new T[kernelSize * kernelSize];
-            int kcenter_local_position = 0;
+            int kernel_local_pos = 0;
 
             for (int kernel_row = -kernelHalfSize; kernel_row <= kernelHalfSize; kernel_row++)
             {
@@ -1105,8 +1105,8 @@ namespace FeatureDetection
                     int index = offsetX + width * (offsetY);
                     // Filled row by row from the top left, so the centre lands at the middle
                     // index.
-                    kernel[kcenter_local_position] = data[index];
-                    kcenter_local_position++;
+                    kernel[kernel_local_pos] = data[index];
+                    kernel_local_pos++;
                 }
             }
 
