@@ -313,12 +313,12 @@ public partial class Blob
                 n = contour.Count;
             }
 
-            List<Vector2> points = new List<Vector2>(contour.Count);
+            List<Vector2> vectors = new List<Vector2>(contour.Count);
             for (int p = 0; p < n; p++)
             {
-                points.Add(new Vector2(contour[p].X, contour[p].Y));
+                vectors.Add(new Vector2(contour[p].X, contour[p].Y));
             }
-            return points;
+            return vectors;
         }
 
         public List<BlobPoint> GetGrahamConvexHull()
