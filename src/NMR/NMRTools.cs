@@ -69,19 +69,19 @@ namespace NMR
             if (match_shifts.Count == 0)
             {
                 pattern = @"(\-)?(\d+\.\d+)";
-                Match match_tre = Regex.Match(input, pattern);
-                if (!match_tre.Success)
+                Match singleShift = Regex.Match(input, pattern);
+                if (!singleShift.Success)
                     return false;
-                double? value = double.Parse(match_tre.Value, CultureInfo.InvariantCulture);
+                double? value = double.Parse(singleShift.Value, CultureInfo.InvariantCulture);
                 tempShift.Add(value);
             }
             else
             {
                 for (int i = 0; i < match_shifts.Count; i++)
                 {
-                    Match match_dos = match_shifts[i];
-                    Match match_uno = Regex.Match(match_dos.Value, @"(\-)?\d+\.\d+");
-                    double? value = double.Parse(match_uno.Value, CultureInfo.InvariantCulture);
+                    Match shiftMatch = match_shifts[i];
+                    Match shiftNumber = Regex.Match(shiftMatch.Value, @"(\-)?\d+\.\d+");
+                    double? value = double.Parse(shiftNumber.Value, CultureInfo.InvariantCulture);
                     tempShift.Add(value);
                 }
             }
@@ -114,29 +114,29 @@ namespace NMR
             input = input.Replace("hz", string.Empty);
 
             string pattern = @"\d+\.\d+\(.*?\d+.*?\)\[\d+\.\d+\]";
-            MatchCollection match_tre = Regex.Matches(input, pattern);
+            MatchCollection peakMatches = Regex.Matches(input, pattern);
 
-            if (match_tre.Count == 0)
+            if (peakMatches.Count == 0)
             {
                 return false;
             }
 
-            for (int i = 0; i < match_tre.Count; i++)
+            for (int i = 0; i < peakMatches.Count; i++)
             {
-                Match match_dos = match_tre[i];
+                Match peak = peakMatches[i];
 
-                Match match_uno = Regex.Match(match_dos.Value, @"\d+\.\d+");
-                Match match_two = Regex.Match(match_dos.Value, @"(\d+(\.\d+)?H)|(H\d+(\.\d+)?)");
-                Match match_three = Regex.Match(match_dos.Value, @"\[\d+\.\d+\]");
+                Match shiftMatch = Regex.Match(peak.Value, @"\d+\.\d+");
+                Match protonMatch = Regex.Match(peak.Value, @"(\d+(\.\d+)?H)|(H\d+(\.\d+)?)");
+                Match integralMatch = Regex.Match(peak.Value, @"\[\d+\.\d+\]");
 
-                if (!match_uno.Success || !match_two.Success || !match_three.Success)
+                if (!shiftMatch.Success || !protonMatch.Success || !integralMatch.Success)
                 {
                     return false;
                 }
 
-                double f_shift = double.Parse(match_uno.Value, CultureInfo.InvariantCulture);
-                double protons = double.Parse(Regex.Replace(match_two.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
-                double integral = double.Parse(Regex.Replace(match_three.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+                double f_shift = double.Parse(shiftMatch.Value, CultureInfo.InvariantCulture);
+                double protons = double.Parse(Regex.Replace(protonMatch.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+                double integral = double.Parse(Regex.Replace(integralMatch.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
 
                 matchList.Add(new Tuple<double, double, double>(f_shift, protons, integral));
             }
@@ -179,40 +179,40 @@ namespace NMR
             // zeros (2.50 for 2.5, 7.00 for 7); the first such peak in the report is taken.
             string pattern = @"(?<![\d.])" + Regex.Escape(f_shift) + (f_shift.Contains(".") ? "0*" : @"\.0*")
                 + @"(\(.*?\d+.*?\)\[\d+\.\d+\])";
-            Match match_cuatro = Regex.Match(input, pattern);
+            Match peak = Regex.Match(input, pattern);
 
-            if (!match_cuatro.Success)
+            if (!peak.Success)
             {
                 Debug.Log("AdvancedImpurityMatch for shift at " + f_shift + " failed");
                 return true;
             }
 
-            Match match_uno = Regex.Match(match_cuatro.Value, @"(\-)?(\d+\.\d+)");
+            Match shiftMatch = Regex.Match(peak.Value, @"(\-)?(\d+\.\d+)");
             // Accepts fractional counts, e.g. "0.26H" in a peak like "3.32 (s, 0.26H)[1.7]".
-            Match match_dos = Regex.Match(match_cuatro.Value, @"(\d+(\.\d+)?H)|(H\d+(\.\d+)?)");
-            Match match_tres = Regex.Match(match_cuatro.Value, @"\[\d+\.\d+\]");
+            Match protonMatch = Regex.Match(peak.Value, @"(\d+(\.\d+)?H)|(H\d+(\.\d+)?)");
+            Match integralMatch = Regex.Match(peak.Value, @"\[\d+\.\d+\]");
 
-            if (!match_uno.Success)
+            if (!shiftMatch.Success)
             {
                 Debug.Log("AdvancedImpurityMatch: shift match failed");
                 return true;
             }
 
-            if (!match_dos.Success)
+            if (!protonMatch.Success)
             {
                 Debug.Log("AdvancedImpurityMatch: proton match failed");
                 return true;
             }
 
-            if (!match_tres.Success)
+            if (!integralMatch.Success)
             {
                 Debug.Log("AdvancedImpurityMatch: integral match failed");
                 return true;
             }
 
-            double f_shiftVal = double.Parse(match_uno.Value, CultureInfo.InvariantCulture);
-            double protons = double.Parse(Regex.Replace(match_dos.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
-            double integral = double.Parse(Regex.Replace(match_tres.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+            double f_shiftVal = double.Parse(shiftMatch.Value, CultureInfo.InvariantCulture);
+            double protons = double.Parse(Regex.Replace(protonMatch.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+            double integral = double.Parse(Regex.Replace(integralMatch.Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
 
             double molWt = compound.MOL_WT;
             double nProtons = compound.N_PROTONS;
