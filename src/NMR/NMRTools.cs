@@ -242,7 +242,7 @@ namespace NMR
         {
             result = string.Empty;
 
-            if ((object)pair == null)
+            if (pair == null)
             {
                 return false;
             }
@@ -389,7 +389,7 @@ namespace NMR
                 }
             }
 
-            if (tempEntries.Count == 0 || (object)tempEntries == null)
+            if (tempEntries.Count == 0 || tempEntries == null)
             {
                 return false;
             }
