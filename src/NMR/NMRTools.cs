@@ -330,59 +330,59 @@ namespace NMR
                 }
 
                 // A null shift is only logged; the cast then throws.
-                double j = (double)reportShifts[i];
+                double reportShift = (double)reportShifts[i];
 
                 for (int k = 0; k < impurityDatabase.Count; k++)
                 {
-                    NMRImpurity temp = impurityDatabase[k];
+                    NMRImpurity impurity = impurityDatabase[k];
 
-                    double? shift_one = temp.shift;
-                    double? shift_two = temp.shift_two;
-                    double? shift_three = temp.shift_three;
+                    double? shift_one = impurity.shift;
+                    double? shift_two = impurity.shift_two;
+                    double? shift_three = impurity.shift_three;
 
                     // Checks the first shift before the others, so one report shift adds at most
                     // one match per impurity.
-                    if (MathFunc.WithinRange(j, (double)shift_one, 0.03))
+                    if (MathFunc.WithinRange(reportShift, (double)shift_one, 0.03))
                     {
-                        if (!tempEntries.Contains(temp))
+                        if (!tempEntries.Contains(impurity))
                         {
-                            temp.MatchCount++;
-                            tempEntries.Add(temp);
-                            matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                            impurity.MatchCount++;
+                            tempEntries.Add(impurity);
+                            matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                         }
                         else
                         {
-                            int matchIndex = tempEntries.IndexOf(temp);
+                            int matchIndex = tempEntries.IndexOf(impurity);
                             tempEntries[matchIndex].MatchCount++;
                         }
                     }
                     else if (shift_two != null
-                        && MathFunc.WithinRange(j, (double)shift_two, 0.03))
+                        && MathFunc.WithinRange(reportShift, (double)shift_two, 0.03))
                     {
-                        if (!tempEntries.Contains(temp))
+                        if (!tempEntries.Contains(impurity))
                         {
-                            temp.MatchCount++;
-                            tempEntries.Add(temp);
-                            matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                            impurity.MatchCount++;
+                            tempEntries.Add(impurity);
+                            matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                         }
                         else
                         {
-                            int matchIndex = tempEntries.IndexOf(temp);
+                            int matchIndex = tempEntries.IndexOf(impurity);
                             tempEntries[matchIndex].MatchCount++;
                         }
                     }
                     else if (shift_three != null
-                        && MathFunc.WithinRange(j, (double)shift_three, 0.03))
+                        && MathFunc.WithinRange(reportShift, (double)shift_three, 0.03))
                     {
-                        if (!tempEntries.Contains(temp))
+                        if (!tempEntries.Contains(impurity))
                         {
-                            temp.MatchCount++;
-                            tempEntries.Add(temp);
-                            matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                            impurity.MatchCount++;
+                            tempEntries.Add(impurity);
+                            matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                         }
                         else
                         {
-                            int matchIndex = tempEntries.IndexOf(temp);
+                            int matchIndex = tempEntries.IndexOf(impurity);
                             tempEntries[matchIndex].MatchCount++;
                         }
                     }
@@ -426,34 +426,34 @@ namespace NMR
                     Debug.Log("Error during impurity look up. Shift at postion " + i.ToString() + "is null");
                 }
 
-                double j = (double)reportShifts[i];
+                double reportShift = (double)reportShifts[i];
 
                 for (int k = 0; k < impurityDatabase.Count; k++)
                 {
-                    NMRImpurity temp = impurityDatabase[k];
+                    NMRImpurity impurity = impurityDatabase[k];
 
-                    double? shift_one = temp.shift;
-                    double? shift_two = temp.shift_two;
-                    double? shift_three = temp.shift_three;
+                    double? shift_one = impurity.shift;
+                    double? shift_two = impurity.shift_two;
+                    double? shift_three = impurity.shift_three;
 
                     // shift is cast without a null check, so every table entry needs a first
                     // shift.
-                    if (MathFunc.WithinRange(j, (double)shift_one, 0.03))
+                    if (MathFunc.WithinRange(reportShift, (double)shift_one, 0.03))
                     {
-                        temp.MatchCount++;
-                        matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                        impurity.MatchCount++;
+                        matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                     }
                     else if (shift_two != null
-                        && MathFunc.WithinRange(j, (double)shift_two, 0.03))
+                        && MathFunc.WithinRange(reportShift, (double)shift_two, 0.03))
                     {
-                        temp.MatchCount++;
-                        matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                        impurity.MatchCount++;
+                        matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                     }
                     else if (shift_three != null
-                        && MathFunc.WithinRange(j, (double)shift_three, 0.03))
+                        && MathFunc.WithinRange(reportShift, (double)shift_three, 0.03))
                     {
-                        temp.MatchCount++;
-                        matches.Add(new Tuple<double, NMRImpurity>(j, temp));
+                        impurity.MatchCount++;
+                        matches.Add(new Tuple<double, NMRImpurity>(reportShift, impurity));
                     }
                 }
             }
