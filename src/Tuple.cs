@@ -36,13 +36,11 @@ public static class Tuple
 	/// </summary>
 	public static Tuple<T1, T2> New<T1, T2>(T1 first, T2 second)
 	{
-		var tuple = new Tuple<T1, T2>(first, second);
-		return tuple;
+		return new Tuple<T1, T2>(first, second);
 	}
     
 	public static Tuple<T1, T2, T3> New<T1, T2, T3>(T1 first, T2 second, T3 third)
 	{
-		var tuple = new Tuple<T1, T2, T3>(first, second, third);
-		return tuple;
+		return new Tuple<T1, T2, T3>(first, second, third);
 	}
 }
