@@ -169,7 +169,7 @@ namespace SpinWorks
             mq_shear_angle = 0.0;
             // With the defaults, 5000 Hz / 16384 points gives about 0.305 Hz per point. This is
             // the spectral width divided by the point count, not 1/dwell.
-            hzperpt = (double)SW_Hz / (double)SI;
+            hzperpt = SW_Hz / SI;
             offset = 5000.0;
             data_mode = 0;
             domain_type = (int)SW_main.modes.MODE_1D;
@@ -223,7 +223,7 @@ namespace SpinWorks
         {
             // A shallow copy: the fields are value types or immutable strings, so the clone does
             // not share any mutable state.
-            return (data_par)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
                     
         /// <summary>
