@@ -48,7 +48,7 @@ namespace NMR
 
                     NMRImpurityMatch match = new NMRImpurityMatch(currentImpurity, molar_percentage, weight_percentage);
 
-                    // NMRImpurityMatch does not override Equals in the shown code, so this
+                    // NMRImpurityMatch does not override Equals, so this
                     // compares references and a freshly built match is never already present.
                     if (!matchList.Contains(match))
                     {
