@@ -172,8 +172,7 @@ public class NMRViewerController : MonoBehaviour
 	{
 		if (!parametersLoaded) return;
 
-		string s_par_to_disp = string.Format("Title: {0}\nSolvent: {1}\nFrequency: {2} MHz\nNucleus: {3}\nAq. date: {4}", q.Name, q.Solvent, q.SFO1.ToString("F2"), q.NUC1.Replace("<", string.Empty).Replace(">", string.Empty), q.Date);
-		DisplayedParameters.text = s_par_to_disp;
+		DisplayedParameters.text = string.Format("Title: {0}\nSolvent: {1}\nFrequency: {2} MHz\nNucleus: {3}\nAq. date: {4}", q.Name, q.Solvent, q.SFO1.ToString("F2"), q.NUC1.Replace("<", string.Empty).Replace(">", string.Empty), q.Date);
 	}
 
 	/// <summary>

@@ -205,11 +205,9 @@ public class NMRViewerZoomController : MonoBehaviour {
     public void ResizeHeight() {
 
 
-        float slider_value = VerticalZoomSlider.value;
-
         // The slider value is an exponent, so 0 gives scale 1 and a value of 1 scales by about
         // 2.72.
-        tile.localScale = new Vector2(1, Mathf.Exp(slider_value));
+        tile.localScale = new Vector2(1, Mathf.Exp(VerticalZoomSlider.value));
 
     }
 
