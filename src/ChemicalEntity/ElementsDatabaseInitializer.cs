@@ -26,12 +26,12 @@ namespace ChemicalEntity
 			// A null path falls back to the default Resources path; the direct cast throws if the
 			// asset exists but is not a TextAsset.
 			TextAsset databaseJsonFile = (TextAsset) Resources.Load(path != null ? path : ElementsDatabasePath);  
-			string json_test = databaseJsonFile != null ? databaseJsonFile.ToString() : null;
+			string json = databaseJsonFile != null ? databaseJsonFile.ToString() : null;
 
-			if (json_test != null) {
+			if (json != null) {
 				try {
 					// Parse errors are swallowed here without logging, and null is returned.
-					return JsonMapper.ToObject<List<ElementLite>> (json_test);
+					return JsonMapper.ToObject<List<ElementLite>> (json);
 				}
 				catch {
 				}
@@ -44,13 +44,13 @@ namespace ChemicalEntity
 		public static List<Element> GenerateElementsDatabase(string path = null) {
 
 			TextAsset databaseJsonFile = (TextAsset) Resources.Load(path != null ? path : ElementsDatabasePath);  
-			string json_test = databaseJsonFile != null ? databaseJsonFile.ToString() : null;
+			string json = databaseJsonFile != null ? databaseJsonFile.ToString() : null;
 
-			if (json_test != null) {
+			if (json != null) {
 				try {
 
 
-					return JsonMapper.ToObject<List<Element>> (json_test);
+					return JsonMapper.ToObject<List<Element>> (json);
 
 				}
 				catch {
