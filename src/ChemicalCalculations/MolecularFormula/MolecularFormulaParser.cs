@@ -20,11 +20,11 @@ namespace ChemicalCalculations.MolecularFormula
             // anything else in the input is skipped.
             MatchCollection matches = Regex.Matches(input, @"([A-Z][a-z]*)(\d+)*");
 
-			List <string> smiles_list = matches.Cast<Match>().Select(match => match.Value).ToList();
+			List <string> tokens = matches.Cast<Match>().Select(match => match.Value).ToList();
 
-			for (int i = 0; i < smiles_list.Count; i++) {
+			for (int i = 0; i < tokens.Count; i++) {
 
-                string token = smiles_list[i];
+                string token = tokens[i];
 
 				// Match numbers and letters 
                 Regex r = new Regex(@"(?<Symbol>[a-zA-Z]+)(?<Numbers>[0-9]*)");
