@@ -39,7 +39,7 @@ namespace ChemicalCalculations.MolecularFormula
 				int count = numbers != string.Empty ? int.Parse (numbers) : 1;
 
 				// Find Element in the list 
-				T element = (T)elements.Find (x => x.Symbol == symbol);
+				T element = elements.Find (x => x.Symbol == symbol);
 				// Symbols not found in the element list are silently skipped.
 				if (element != null)
 				{
