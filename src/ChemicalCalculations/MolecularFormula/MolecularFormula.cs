@@ -44,8 +44,8 @@ namespace ChemicalCalculations.MolecularFormula
 			// Merges into the existing pair at the same position, so adding H twice to CH keeps
 			// the order and gives CH2.
 			if (Formula.ContainsKey (element, out index)) {
-				int newQuantity = Formula [index].Value;
-				quantity = quantity + newQuantity;
+				int existingQuantity = Formula [index].Value;
+				quantity = quantity + existingQuantity;
 				Formula.RemoveAt (index);
 				Formula.Insert (index, new KeyValuePair<T, int> (element, quantity));
 			} else {
