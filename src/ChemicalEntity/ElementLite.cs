@@ -19,7 +19,7 @@ namespace ChemicalEntity
 		/// <summary>
 		/// Throws if Isotopes is null.
 		/// </summary>
-		public double StandardDeviation { get { return GetVariance (); } }
+		public double StandardDeviation { get { return GetStandardDeviation (); } }
 
 		#endregion
 
@@ -37,7 +37,7 @@ namespace ChemicalEntity
 		}
 		#endregion
 
-		private double GetVariance () {
+		private double GetStandardDeviation () {
 			
 			double sum_squared_abundance = 0.0f;
 			double sum_abundance = 0.0f;
