@@ -69,7 +69,7 @@ public static class IsotopicDistribution
             return null;
 
         List<Complex[]> abundances = new List<Complex[]>(elements.Count);
-        List<Complex[]> weigth_change = new List<Complex[]>(elements.Count);
+        List<Complex[]> weight_changes = new List<Complex[]>(elements.Count);
 
         for (int i = 0; i < elements_count; i++)
         {
@@ -110,7 +110,7 @@ public static class IsotopicDistribution
 
             abundances.Add(abundance_complex);
 
-            weigth_change.Add(weight_change_complex);
+            weight_changes.Add(weight_change_complex);
         }
         Complex[] abundance_backward = new Complex[range];
         Complex[] weight_changed_backward = new Complex[range];
@@ -130,7 +130,7 @@ public static class IsotopicDistribution
 
                 // Derivative of the product: each element adds count times its weighted spectrum
                 // over its plain spectrum, which later gives the mass-weighted sum per peak.
-                sum += elements[j].Value * (weigth_change[j].ElementAt(i) / abundances[j].ElementAt(i));
+                sum += elements[j].Value * (weight_changes[j].ElementAt(i) / abundances[j].ElementAt(i));
             }
 
             result = sum * product;
@@ -143,7 +143,7 @@ public static class IsotopicDistribution
         Fourier.BluesteinInverse(weight_changed_backward, FourierOptions.Matlab);
 
         double[] weight_change_result = new double[range];
-        double[] ablundance_final_complex = new double[range];
+        double[] abundance_final = new double[range];
 
         // Calculation center masses
         for (int i = 0; i < range; i++)
@@ -153,17 +153,17 @@ public static class IsotopicDistribution
             if (abundance_backward[i].Real > 0)
             {
                 weight_change_result[i] = weight_changed_backward[i].Real / abundance_backward[i].Real;
-                ablundance_final_complex[i] = abundance_backward[i].Real;
+                abundance_final[i] = abundance_backward[i].Real;
             }
             else
             {
                 weight_change_result[i] = 0;
-                ablundance_final_complex[i] = 0;
+                abundance_final[i] = 0;
             }
         }
 
         // Normalizationl
-        double Max = ablundance_final_complex.Max();
+        double Max = abundance_final.Max();
 
         double Reverse = 1d / Max;
 
@@ -172,14 +172,14 @@ public static class IsotopicDistribution
         {
             // After this step the tallest peak is exactly 1, which the graph relies on to find the
             // most abundant peak.
-            ablundance_final_complex[i] = ablundance_final_complex[i] / Max;
+            abundance_final[i] = abundance_final[i] / Max;
 
             // Peaks at or below Accuracy relative to the maximum are dropped, e.g. 0.00005 is
             // skipped with the default 0.0001.
-            if (ablundance_final_complex[i] <= Accuracy)
+            if (abundance_final[i] <= Accuracy)
                 continue;
 
-            key_values.Add(new KeyValuePair<double, double>(weight_change_result[i], ablundance_final_complex[i]));
+            key_values.Add(new KeyValuePair<double, double>(weight_change_result[i], abundance_final[i]));
         }
         return key_values;
     }
