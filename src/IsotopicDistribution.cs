@@ -120,8 +120,6 @@ public static class IsotopicDistribution
             Complex product = new Complex(1, 1);
             Complex sum = new Complex(0, 0);
 
-            Complex result = new Complex();
-
             for (int j = 0; j < elements.Count; j++)
             {
                 // Raising the transformed spectrum to the atom count is the same as convolving
@@ -133,10 +131,8 @@ public static class IsotopicDistribution
                 sum += elements[j].Value * (weight_changes[j].ElementAt(i) / abundances[j].ElementAt(i));
             }
 
-            result = sum * product;
-
             abundance_backward[i] = product;
-            weight_changed_backward[i] = result;
+            weight_changed_backward[i] = sum * product;
         }
 
         Fourier.BluesteinInverse(abundance_backward, FourierOptions.Matlab);
@@ -164,8 +160,6 @@ public static class IsotopicDistribution
 
         // Normalizationl
         double Max = abundance_final.Max();
-
-        double Reverse = 1d / Max;
 
         List<KeyValuePair<double, double>> key_values = new List<KeyValuePair<double, double>>();
         for (int i = 0; i < range; i++)
