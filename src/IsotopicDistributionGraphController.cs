@@ -114,7 +114,7 @@ public class IsotopicDistributionGraphController : MonoBehaviour
 
         float maxPositionX = 0;
 
-        float maxHeight = 0;
+        float mostAbundantPositionX = 0;
 
         int index = 0;
 
@@ -130,10 +130,10 @@ public class IsotopicDistributionGraphController : MonoBehaviour
 
             // Each shown peak moves 50 units right plus its mass offset from the lightest peak, so
             // peaks one mass apart sit about 51 units apart.
-            float scd = 50 + (float)(key - minX) + (index * 50);
+            float peakPositionX = 50 + (float)(key - minX) + (index * 50);
 
-            if (scd > maxPositionX)
-                maxPositionX = scd;
+            if (peakPositionX > maxPositionX)
+                maxPositionX = peakPositionX;
 
             var node = Instantiate(Peak);
 
@@ -143,12 +143,12 @@ public class IsotopicDistributionGraphController : MonoBehaviour
 
             node.localScale = Vector2.one;
 
-            node.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)scd, 0);
+            node.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)peakPositionX, 0);
 
             // Normalisation makes the largest peak exactly 1, so this records its position for
             // scrolling.
             if (value == 1) /*most abundance value*/
-                maxHeight = scd;
+                mostAbundantPositionX = peakPositionX;
 
             //For debuging, can cause performnace issue
             node.GetComponentInChildren<Text>().text = Math.Round(key, GraphSignificantDigits).ToString() + " - " + (Math.Round(value, 2) * 100).ToString("G15") + "%";
@@ -161,7 +161,7 @@ public class IsotopicDistributionGraphController : MonoBehaviour
         if (maxPositionX > parentSizeDeltaX)
         {
             // Scrolls so the most abundant peak is in view.
-            Scrollbar.value = maxHeight / (maxPositionX + 50);
+            Scrollbar.value = mostAbundantPositionX / (maxPositionX + 50);
         }
         else
         {
@@ -178,11 +178,11 @@ public class IsotopicDistributionGraphController : MonoBehaviour
 
         // The report is sorted by abundance, most abundant first, unlike the chart, which keeps
         // mass order.
-        var elements = values.OrderByDescending(x => x.Value).ToArray();
+        var sortedValues = values.OrderByDescending(x => x.Value).ToArray();
 
         for (int i = 0, l = values.Count; i < l; i++)
         {
-            KeyValuePair<double, double> item = elements[i];
+            KeyValuePair<double, double> item = sortedValues[i];
 
             builder.AppendLine(Math.Round(item.Key, ReportSignificantDigits).ToString() + " - " + Math.Round(item.Value * 100, ReportSignificantDigits).ToString() + "%");
         }
