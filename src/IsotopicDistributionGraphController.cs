@@ -143,7 +143,7 @@ public class IsotopicDistributionGraphController : MonoBehaviour
 
             node.localScale = Vector2.one;
 
-            node.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)peakPositionX, 0);
+            node.GetComponent<RectTransform>().anchoredPosition = new Vector2(peakPositionX, 0);
 
             // Normalisation makes the largest peak exactly 1, so this records its position for
             // scrolling.
