@@ -103,7 +103,7 @@ public class IsotopicDistributionController : MonoBehaviour, IMolecularFormulaDi
             return;
         }
 
-        var GraphObject = Instantiate<GameObject>(GraphCanvas);
+        Instantiate<GameObject>(GraphCanvas);
 
         // The new canvas sets Instance in its OnEnable, which runs during Instantiate, so Instance
         // points to the window just created.
