@@ -107,10 +107,10 @@ public class IsotopicDistributionController : MonoBehaviour, IMolecularFormulaDi
 
         // The new canvas sets Instance in its OnEnable, which runs during Instantiate, so Instance
         // points to the window just created.
-        var script = IsotopicDistributionGraphController.Instance;
+        var graphWindow = IsotopicDistributionGraphController.Instance;
 
-        script.Caption.text = Molecular_Formula.GetFormula;
+        graphWindow.Caption.text = Molecular_Formula.GetFormula;
 
-        script.Display(midpoints);
+        graphWindow.Display(midpoints);
     }
 }
