@@ -146,16 +146,16 @@ namespace MolecularData
         /// </summary>
         bool SaveLoad(bool save)
         {
-            bool tmp = false;
+            bool modeOn = false;
 
             if (save) PlayerPrefs.SetString("PeriodicTable/CalculationModeOne", CalculationModeOn.ToString());
             else
             {
-                string su = PlayerPrefs.GetString("PeriodicTable/CalculationModeOne", "false");
-                if (su == "True") tmp = true;
+                string savedMode = PlayerPrefs.GetString("PeriodicTable/CalculationModeOne", "false");
+                if (savedMode == "True") modeOn = true;
             }
 
-            return tmp;
+            return modeOn;
         }
 
         /// <summary>
