@@ -12,30 +12,30 @@ public class ElementPreview : MonoBehaviour {
     public Text ElementAtomicWeight;
     public Text ElementElectronegativity;
     public Text ElementOxidationStates;
-    private string en;
-    private string es;
-    private string ean;
-    private string eaw;
-    private string ee;
-    private string eos;
+    private string placeholderName;
+    private string placeholderSymbol;
+    private string placeholderAtomicNumber;
+    private string placeholderAtomicWeight;
+    private string placeholderElectronegativity;
+    private string placeholderOxidationStates;
     /// <summary>
     /// Captures the placeholder texts once. Clean restores exactly these values.
     /// </summary>
     void Start() {
-        en = ElementName.text;
-        es = ElementSymbol.text;
-        ean = ElementAtomicNumber.text;
-        eaw = ElementAtomicWeight.text;
-        ee = ElementElectronegativity.text;
-        eos = ElementOxidationStates.text;
+        placeholderName = ElementName.text;
+        placeholderSymbol = ElementSymbol.text;
+        placeholderAtomicNumber = ElementAtomicNumber.text;
+        placeholderAtomicWeight = ElementAtomicWeight.text;
+        placeholderElectronegativity = ElementElectronegativity.text;
+        placeholderOxidationStates = ElementOxidationStates.text;
     }
 
 	public void Clean () {
-        ElementName.text = en;
-        ElementSymbol.text = es;
-        ElementAtomicNumber.text = ean;
-        ElementAtomicWeight.text = eaw;
-        ElementElectronegativity.text = ee;
-        ElementOxidationStates.text = eos;
+        ElementName.text = placeholderName;
+        ElementSymbol.text = placeholderSymbol;
+        ElementAtomicNumber.text = placeholderAtomicNumber;
+        ElementAtomicWeight.text = placeholderAtomicWeight;
+        ElementElectronegativity.text = placeholderElectronegativity;
+        ElementOxidationStates.text = placeholderOxidationStates;
     }
 }
