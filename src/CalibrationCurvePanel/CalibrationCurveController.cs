@@ -53,7 +53,7 @@ namespace CalibrationCurvePanel
         private float readout;  // CV value - area under curve
         public Text ReadoutTextObject;
         // SI prefixes
-        List<CalibrationCurve> cArray = new List<CalibrationCurve>();
+        List<CalibrationCurve> curves = new List<CalibrationCurve>();
         [HideInInspector]
         public string initialVolumeSI = string.Empty;
         [HideInInspector]
@@ -80,7 +80,7 @@ namespace CalibrationCurvePanel
 
         /// <summary>
         /// The list must load before the saved index is read, because LoadCalibrationCurve indexes
-        /// into cArray.
+        /// into the curves list.
         /// </summary>
         void Start()
         {
@@ -108,7 +108,7 @@ namespace CalibrationCurvePanel
             for (int i = 0; i < calibrationCurves.Count; i++)
             {
                 CalibrationCurve cc = calibrationCurves[i];
-                // The option index matches the cArray index. Selection and removal rely on this.
+                // The option index matches the index in curves. Selection and removal rely on this.
                 dropdown.options.Add(new Dropdown.OptionData("" + cc.Title + ": " + cc.A + "x+" + cc.B + ""));
             }
 
@@ -141,9 +141,9 @@ namespace CalibrationCurvePanel
             else
             {
                 int index = CC_list_dropdown.value;
-                // Assumes cArray and the dropdown options are still the same length and in the
+                // Assumes curves and the dropdown options are still the same length and in the
                 // same order.
-                ACTIVECALIBRATIONCURVE = cArray[index]; // assignment of active/default curve
+                ACTIVECALIBRATIONCURVE = curves[index]; // assignment of active/default curve
                 CC_list_dropdown.captionText.text = "" + ACTIVECALIBRATIONCURVE.Title + ": " + ACTIVECALIBRATIONCURVE.A + "x+" + ACTIVECALIBRATIONCURVE.B + "";
                 // The index is saved, so it only stays correct while the saved list keeps its
                 // order.
@@ -162,9 +162,9 @@ namespace CalibrationCurvePanel
             // Returns 0 when nothing has been saved, so the first curve is picked by default.
             int i = PlayerPrefs.GetInt("ChemAid/CalibrationCurveSettings/ActiveCurveIndex");
 
-            if (cArray != null && i >= 0 && i < cArray.Count && cArray[i] != null)
+            if (curves != null && i >= 0 && i < curves.Count && curves[i] != null)
             {
-                cc = cArray[i];
+                cc = curves[i];
                 CC_list_dropdown.value = i; // shows the current option in the dropdown
                 return true;
             }
@@ -191,7 +191,7 @@ namespace CalibrationCurvePanel
         {
             if (parameter == SaveOrLoad.save)
             {
-                CalibrationCurveList.SaveToFile(Application.persistentDataPath, CalibrationCurveFilename, cArray);
+                CalibrationCurveList.SaveToFile(Application.persistentDataPath, CalibrationCurveFilename, curves);
                 // Saving also makes the dropdown's current selection the active curve, or starts a
                 // new curve if the dropdown is empty.
                 SetActiveCalibrationCurve();
@@ -199,18 +199,18 @@ namespace CalibrationCurvePanel
             else
             {
                 // On failure, or when the result is null, the dropdown is left unchanged.
-                if ((CalibrationCurveList.LoadFromFile(Application.persistentDataPath, CalibrationCurveFilename, out cArray)) == false)
+                if ((CalibrationCurveList.LoadFromFile(Application.persistentDataPath, CalibrationCurveFilename, out curves)) == false)
                 {
-                    cArray = new List<CalibrationCurve>();
+                    curves = new List<CalibrationCurve>();
                     return;
                 }
-                if (cArray == null)
+                if (curves == null)
                 {
                     
                     return;
                 }
 
-                SetCalibrationListDropdown(cArray, CC_list_dropdown);
+                SetCalibrationListDropdown(curves, CC_list_dropdown);
             }
         }
         #region Curve Controller
@@ -224,7 +224,7 @@ namespace CalibrationCurvePanel
                 return;
             }
 
-            cArray.Clear();
+            curves.Clear();
             CC_list_dropdown.options.Clear();
             CC_list_dropdown.captionText.text = "Add new curve";
             ACTIVECALIBRATIONCURVE = null;
@@ -237,15 +237,15 @@ namespace CalibrationCurvePanel
         /// </summary>
         public void RemoveCalibrationCurve()
         {
-            if (cArray.Count == 0)
+            if (curves.Count == 0)
             {
                 return;
             }
 
-            // The dropdown index has to point to the same curve in cArray.
+            // The dropdown index has to point to the same curve in the curves list.
             int index = CC_list_dropdown.value;
 
-            if (CalibrationCurveList.RemoveCalibrationCurve<CalibrationCurve>(cArray, index, out cArray) == false)
+            if (CalibrationCurveList.RemoveCalibrationCurve<CalibrationCurve>(curves, index, out curves) == false)
             {
                 return;
             }
@@ -294,13 +294,13 @@ namespace CalibrationCurvePanel
             CalibrationCurve cc = new CalibrationCurve(_cc_a_value, _cc_b_value, _cc_title_value);
 
             // if List<> doesn't exist, then create a new one
-            if (cArray == null)
+            if (curves == null)
             {
-                cArray = new List<CalibrationCurve>();
+                curves = new List<CalibrationCurve>();
             }
             // Add the new curve
 
-            cArray.Add(cc);
+            curves.Add(cc);
 
             // update and select new list in dropstown menu.
             CC_list_dropdown.options.Add(new Dropdown.OptionData("" + cc.Title + ": " + cc.A + "x+" + cc.B + ""));
