@@ -67,16 +67,16 @@ namespace CalibrationCurvePanel
         public string MolecularWeightCaption = "Molecular Weight";
         public Toggle MolecularWeightToggle;
         public Toggle LoadingToggle;
-        float _molecularWright;
+        float _molecularWeight;
         internal float MolecularWeight
         {
-            get { return _molecularWright; }
+            get { return _molecularWeight; }
             set
             {
                 if (value < 0)
-                    _molecularWright = 0;
+                    _molecularWeight = 0;
                 else
-                    _molecularWright = value;
+                    _molecularWeight = value;
             }
         }
         public Text ConversionTextObject;
