@@ -243,7 +243,7 @@ namespace CalibrationCurvePanel
             if (Concentration <= 0 && ReactionVolume <= 0 && ReactionStartingMaterial <= 0 && MolecularWeight <= 0)
                 return;
 
-            decimal? holder;
+            decimal? result;
 
             if (molecular_weight_or_loading == MW_or_Loading.MolecularWeight)
             {
@@ -251,22 +251,22 @@ namespace CalibrationCurvePanel
                 // scaled.
                 if (ChemicalCalculations.FromCalibaratioCurve.CalculateConversionSolution(
                     (decimal)Concentration, (decimal)ReactionStartingMaterial, (decimal)MolecularWeight,
-                    (decimal)ReactionVolume, 1, 1, out holder))
+                    (decimal)ReactionVolume, 1, 1, out result))
                 {
                     // The decimal result is narrowed to float, and the label shows five
                     // significant digits, e.g. 12.3456789 becomes 12.346%.
-                    Conversion = (float)holder.Value;
+                    Conversion = (float)result.Value;
                     ConversionTextObject.text = Conversion.ToString("G5") + "%";
                 }
             }
             else
                 if (ChemicalCalculations.FromCalibaratioCurve.CalculateConversionLoading(
                     (decimal)Concentration, (decimal)ReactionStartingMaterial, (decimal)MolecularWeight,
-                    (decimal)ReactionVolume, 1, 1, out holder))
+                    (decimal)ReactionVolume, 1, 1, out result))
             {
-                Conversion = (float)holder.Value;
+                Conversion = (float)result.Value;
                 ConversionTextObject.text = Conversion.ToString("G5") + "%";
-                Debug.Log(holder + " " + Conversion);
+                Debug.Log(result + " " + Conversion);
             }
         }
     }
