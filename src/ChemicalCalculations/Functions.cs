@@ -402,16 +402,16 @@ namespace ChemicalCalculations
                 return false;
 
             decimal nResidual = (rConc * volume) * k2;
-            decimal nInital = amount * k1 / mW;
+            decimal nInitial = amount * k1 / mW;
 
-            if (nInital <= 0 || nResidual < 0)
+            if (nInitial <= 0 || nResidual < 0)
             {
                 return false;
             }
 
             // Conversion is 100 − (residual moles / initial moles)·100. If residual moles exceed
             // initial moles, the result is negative.
-            result = 100M - ((nResidual / nInital) * 100M);
+            result = 100M - ((nResidual / nInitial) * 100M);
             return true;
         }
 
@@ -424,15 +424,15 @@ namespace ChemicalCalculations
 
             // Initial moles come from resin amount × loading, where loading / 1000 takes mmol/g to
             // mol/g.
-            decimal nInital = amount * k1 * (loading / 1000M);
+            decimal nInitial = amount * k1 * (loading / 1000M);
             decimal nSmEquivalent = (rConc * volume) * k2;
 
-            if (nInital <= 0 || nSmEquivalent < 0)
+            if (nInitial <= 0 || nSmEquivalent < 0)
             {
                 return false;
             }
 
-            result = 100M - ((nSmEquivalent / nInital) * 100M);
+            result = 100M - ((nSmEquivalent / nInitial) * 100M);
             return true;
         }
     }
