@@ -58,8 +58,7 @@ namespace ChemicalCalculations
 
         public static double RoundDouble(double number, int roundTo = 2)
         {
-            double result = Math.Round(number, roundTo);
-            return result;
+            return Math.Round(number, roundTo);
         }
 
         public static double RoundToSignificantFigures(double num, int n)
@@ -84,9 +83,7 @@ namespace ChemicalCalculations
         public static decimal RoundToDigits(this decimal number, int n)
         {
             // Goes through double, so the precision of decimal beyond double is lost.
-            var d = (double)number;
-
-            return (decimal)RoundToSignificantFigures(d, n);
+            return (decimal)RoundToSignificantFigures((double)number, n);
         }
 
     }
