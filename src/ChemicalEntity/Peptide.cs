@@ -43,8 +43,7 @@ namespace ChemicalEntity
             }
 			double sum = 0.0f;
             for (int i = 0; i < Sequence.Count; i++) {
-				double weight = Sequence [i].MolecularWeight;
-                sum += weight;
+                sum += Sequence [i].MolecularWeight;
             }
 			// Subtracts one water per residue and adds both terminal groups; with a null terminus
 			// this throws. Example: two residues of 100 each with terminal groups of 1.00794 and
