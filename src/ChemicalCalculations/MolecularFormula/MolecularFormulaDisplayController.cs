@@ -11,7 +11,7 @@ namespace ChemicalCalculations.MolecularFormula
 	/// </summary>
 	public static class MolecularFormulaDisplayController<T> where T : IElement
 	{
-		public static string Empty_moleculaur_weight_text = "Molecular Weight";
+		public static string Empty_molecular_weight_text = "Molecular Weight";
 		public static string Empty_molecular_formula_text = "Formula";
 
 		public static void AddElement (MolecularFormula<T> Formula, T element, Text formula_text_field, Text molecular_weight_text_field = null){
@@ -79,7 +79,7 @@ namespace ChemicalCalculations.MolecularFormula
 			double result = Formula.GetMolecularWeight;
 			// Zero or less shows the placeholder text instead of a number; with both fields given
 			// the weight goes to the second.
-			(molecular_weight_text_field ?? text_field).text = result > 0 ? result.ToString ("G15") : Empty_moleculaur_weight_text;
+			(molecular_weight_text_field ?? text_field).text = result > 0 ? result.ToString ("G15") : Empty_molecular_weight_text;
 		}
 	}
 }
