@@ -19,9 +19,9 @@ namespace MolecularData
                 _instance = PeriodicTable.PtInstance;
             }
 
-            int i;
+            int atomicNumber;
             // Tiles whose name is not an integer are ignored.
-            if( !int.TryParse( name, out i) )
+            if( !int.TryParse( name, out atomicNumber) )
             {
                 return;
             }
@@ -35,11 +35,11 @@ namespace MolecularData
                     _instance.FormulaText.text = string.Empty;
                 }
                 // Atomic number 1 maps to index 0, so Elements must be ordered by atomic number.
-                _instance.AddElement(_instance.Elements[i - 1]);
+                _instance.AddElement(_instance.Elements[atomicNumber - 1]);
             }
             else
             {
-                ElementInformationWindow.Open(_instance.Elements[i-1]);
+                ElementInformationWindow.Open(_instance.Elements[atomicNumber-1]);
             }
         }
     }
