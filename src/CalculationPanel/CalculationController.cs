@@ -95,23 +95,23 @@ namespace CalculationPanel
         /// Clamps to 0..3 and wraps anything above 3 back to 0, so incrementing after case 3 cycles
         /// to milli again.
         /// </summary>
-        internal static int _updateResultTagRota
+        internal static int ResultTagRotation
         {
-            get { return _resultTagRota; }
+            get { return _resultTagRotation; }
             set
             {
                 if (value < 0)
-                    _resultTagRota = 0;
+                    _resultTagRotation = 0;
                 else
                 {
                     if (value > 3)
-                        _resultTagRota = 0;
+                        _resultTagRotation = 0;
                     else
-                        _resultTagRota = value;
+                        _resultTagRotation = value;
                 }
             }
         }
-        static int _resultTagRota = 0;
+        static int _resultTagRotation = 0;
         static string _resultTag;
         #endregion
 
@@ -201,7 +201,7 @@ namespace CalculationPanel
         /// </summary>
         private static string PrintResult(decimal result)
         {
-            _updateResultTagRota = 0;
+            ResultTagRotation = 0;
             _resultTag = _calculationSuffixesArray[3];
             // Rounds to 3 significant digits, e.g. 0.012345 becomes 0.0123; G29 prints it without
             // trailing zeros.
@@ -226,7 +226,7 @@ namespace CalculationPanel
             decimal resultHolder = CalculationsResult;
             string suffixHolder = _calculationSuffixesArray[3];
 
-            switch (_updateResultTagRota)
+            switch (ResultTagRotation)
             {
                 case 0:
                     resultHolder = ChemicalCalculations.MathFunc.RoundToDigits(resultHolder.mili(), RoundSignificantDigits);
@@ -247,7 +247,7 @@ namespace CalculationPanel
             }
 
             ResultInputField.text = resultHolder.ToString("G29") + " " + _resultTag;
-            _updateResultTagRota++;
+            ResultTagRotation++;
         }
         #endregion
 
@@ -443,7 +443,7 @@ namespace CalculationPanel
             CalculationsResult = _inputThreeValue = _inputTwoValue = _inputOneValue = 0;
             K3 = K2 = K1 = 1;
             ResultInputField.text = FirstInputField.text = ThirdInputField.text = SecondInputField.text = _resultTag = string.Empty;
-            _updateResultTagRota = 0;
+            ResultTagRotation = 0;
         }
 
         internal static InputField ActiveInputField;
