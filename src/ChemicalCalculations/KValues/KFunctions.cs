@@ -47,12 +47,12 @@ namespace ChemicalCalculations.KValues
 
 
 
-        public static decimal ApplyKDivison(decimal result, decimal modifier)
+        public static decimal ApplyKDivision(decimal result, decimal modifier)
         {
             return result / modifier;
         }
 
-        public static decimal ApplyKDivison(decimal result, Prefix prefix)
+        public static decimal ApplyKDivision(decimal result, Prefix prefix)
         {
             return result / ReturnKValues(prefix);
         }
