@@ -180,7 +180,7 @@ namespace CalculationPanel
                         ResultInputField.text = PrintResult(CalculationsResult);
                     break;
                 case Calculations.MassFromVolumeAndConcentration:
-                    if (Mass.FromVolumeAndConcetration(
+                    if (Mass.FromVolumeAndConcentration(
                         _inputOneValue, _inputTwoValue, _inputThreeValue, out CalculationsResult, K1, K2, K3))
                         ResultInputField.text = PrintResult(CalculationsResult);
                     break;

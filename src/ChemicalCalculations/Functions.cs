@@ -222,7 +222,7 @@ namespace ChemicalCalculations
         /// <see cref='Moles.FromConcentration'/>
         /// <see cref='FromMolarMass'/>
         /// <returns>VALID flag upon success</returns>
-        public static bool FromVolumeAndConcetration(decimal concentration, decimal molecularWeight, decimal volume, out decimal result, decimal k1 = 1M, decimal k2 = 1M, decimal k3 = 1M)
+        public static bool FromVolumeAndConcentration(decimal concentration, decimal molecularWeight, decimal volume, out decimal result, decimal k1 = 1M, decimal k2 = 1M, decimal k3 = 1M)
         {
             if (concentration >= 0 && molecularWeight >= 0 && volume >= 0)
             {
