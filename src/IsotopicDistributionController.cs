@@ -103,14 +103,14 @@ public class IsotopicDistributionController : MonoBehaviour, IMolecularFormulaDi
             return;
         }
 
-        var GraphObject = Instantiate<GameObject>(GraphCanvas);
+        Instantiate<GameObject>(GraphCanvas);
 
         // The new canvas sets Instance in its OnEnable, which runs during Instantiate, so Instance
         // points to the window just created.
-        var script = IsotopicDistributionGraphController.Instance;
+        var graphWindow = IsotopicDistributionGraphController.Instance;
 
-        script.Caption.text = Molecular_Formula.GetFormula;
+        graphWindow.Caption.text = Molecular_Formula.GetFormula;
 
-        script.Display(midpoints);
+        graphWindow.Display(midpoints);
     }
 }

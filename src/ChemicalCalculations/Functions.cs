@@ -58,8 +58,7 @@ namespace ChemicalCalculations
 
         public static double RoundDouble(double number, int roundTo = 2)
         {
-            double result = Math.Round(number, roundTo);
-            return result;
+            return Math.Round(number, roundTo);
         }
 
         public static double RoundToSignificantFigures(double num, int n)
@@ -84,9 +83,7 @@ namespace ChemicalCalculations
         public static decimal RoundToDigits(this decimal number, int n)
         {
             // Goes through double, so the precision of decimal beyond double is lost.
-            var d = (double)number;
-
-            return (decimal)RoundToSignificantFigures(d, n);
+            return (decimal)RoundToSignificantFigures((double)number, n);
         }
 
     }
@@ -225,7 +222,7 @@ namespace ChemicalCalculations
         /// <see cref='Moles.FromConcentration'/>
         /// <see cref='FromMolarMass'/>
         /// <returns>VALID flag upon success</returns>
-        public static bool FromVolumeAndConcetration(decimal concentration, decimal molecularWeight, decimal volume, out decimal result, decimal k1 = 1M, decimal k2 = 1M, decimal k3 = 1M)
+        public static bool FromVolumeAndConcentration(decimal concentration, decimal molecularWeight, decimal volume, out decimal result, decimal k1 = 1M, decimal k2 = 1M, decimal k3 = 1M)
         {
             if (concentration >= 0 && molecularWeight >= 0 && volume >= 0)
             {
@@ -402,16 +399,16 @@ namespace ChemicalCalculations
                 return false;
 
             decimal nResidual = (rConc * volume) * k2;
-            decimal nInital = amount * k1 / mW;
+            decimal nInitial = amount * k1 / mW;
 
-            if (nInital <= 0 || nResidual < 0)
+            if (nInitial <= 0 || nResidual < 0)
             {
                 return false;
             }
 
             // Conversion is 100 − (residual moles / initial moles)·100. If residual moles exceed
             // initial moles, the result is negative.
-            result = 100M - ((nResidual / nInital) * 100M);
+            result = 100M - ((nResidual / nInitial) * 100M);
             return true;
         }
 
@@ -424,15 +421,15 @@ namespace ChemicalCalculations
 
             // Initial moles come from resin amount × loading, where loading / 1000 takes mmol/g to
             // mol/g.
-            decimal nInital = amount * k1 * (loading / 1000M);
+            decimal nInitial = amount * k1 * (loading / 1000M);
             decimal nSmEquivalent = (rConc * volume) * k2;
 
-            if (nInital <= 0 || nSmEquivalent < 0)
+            if (nInitial <= 0 || nSmEquivalent < 0)
             {
                 return false;
             }
 
-            result = 100M - ((nSmEquivalent / nInital) * 100M);
+            result = 100M - ((nSmEquivalent / nInitial) * 100M);
             return true;
         }
     }
