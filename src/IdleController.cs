@@ -11,8 +11,8 @@ using UnityEngine.SceneManagement;
 public class IdleController : MonoBehaviour {
 
     bool IdleDetectionEnabled;
-    float timer = 0;
-    float tempTimer = 0;
+    float idleTimeout = 0;
+    float timeLeft = 0;
     bool warning_message_displayed_30 = false;
     bool warning_message_displayed_10 = false;
     bool warning_message_displayed_3 = false;
@@ -46,7 +46,7 @@ public class IdleController : MonoBehaviour {
         IdleDetectionEnabled = ChemAidSettings.IdleDetectionEnabled;
         // Both the reference value and the running countdown are reset to the configured number of
         // seconds.
-        tempTimer = timer = ChemAidSettings.IdleDetectionTimer;
+        timeLeft = idleTimeout = ChemAidSettings.IdleDetectionTimer;
     }
 
     void Update()
@@ -58,9 +58,9 @@ public class IdleController : MonoBehaviour {
             // TIMER ONLY COUNTS DOWN IF THERE IS NO DISTURBANCES
             if (Input.touchCount > 0)
             {
-                if (tempTimer != timer)
+                if (timeLeft != idleTimeout)
                 {
-                    tempTimer = timer;
+                    timeLeft = idleTimeout;
                 }
                 if (warning_message_displayed_30)
                 {
@@ -77,12 +77,12 @@ public class IdleController : MonoBehaviour {
             }
             else
             {
-                tempTimer -= Time.deltaTime;
+                timeLeft -= Time.deltaTime;
             }
 
             // The thresholds are in seconds. A configured timer of 30 or less shows the first
             // warning on the first frame.
-            if (tempTimer <= 30)
+            if (timeLeft <= 30)
             {
                 if (!warning_message_displayed_30)
                 {
@@ -90,20 +90,20 @@ public class IdleController : MonoBehaviour {
                     ModalWindowInitializer.ShowMessageCustomButton("Warning: the application will shut down in less than 30 seconds", 
                         "Cancel", null, null);
                 }
-                if (tempTimer <= 10 && !warning_message_displayed_10)
+                if (timeLeft <= 10 && !warning_message_displayed_10)
                 {
                     warning_message_displayed_10 = true;
                     ModalWindowInitializer.ShowMessageCustomButton("Warning: the application will shut down in less than 10 seconds",
                         "Cancel", null, null);
                 }
-                if (tempTimer <= 3 && !warning_message_displayed_3)
+                if (timeLeft <= 3 && !warning_message_displayed_3)
                 {
                     warning_message_displayed_3 = true;
                     ModalWindowInitializer.ShowMessageCustomButton("Warning: the application will shut down in less than 3 seconds",
                         "Cancel", null, null);
                 }
                 // Quit is requested on every frame while the countdown stays at or below zero.
-                if (tempTimer <= 0)
+                if (timeLeft <= 0)
                 {
                     Application.Quit();
                 }
