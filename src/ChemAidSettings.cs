@@ -7,7 +7,7 @@ public static class ChemAidSettings
 	static string DefaultSceneONKey = "ChemAid/DefaultSceneEnabled";
 	static string DefaultSceneKey = "ChemAid/DefaultScene";
 	static string IdleDetectionKey = "ChemAid/IdleDetectionEnabled";
-	static string IdleDetectionTimerValue = "ChemAid/IdleDetectionTimerValue";
+	static string IdleDetectionTimerKey = "ChemAid/IdleDetectionTimerValue";
 	/// <summary>
 	/// Ten minutes, stored in seconds.
 	/// </summary>
@@ -76,11 +76,11 @@ public static class ChemAidSettings
 		get
 		{
 			// In seconds; the settings screen shows and accepts minutes.
-			return PlayerPrefs.GetFloat(IdleDetectionTimerValue, IdleDetectionDefaultTimer);
+			return PlayerPrefs.GetFloat(IdleDetectionTimerKey, IdleDetectionDefaultTimer);
 		}
 		set
 		{
-			PlayerPrefs.SetFloat(IdleDetectionTimerValue, value);
+			PlayerPrefs.SetFloat(IdleDetectionTimerKey, value);
 		}
 	}
 
