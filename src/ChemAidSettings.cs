@@ -30,7 +30,7 @@ public static class ChemAidSettings
 		}
 	}
 
-	public static bool DefaultSceneON  //see IdleControl.cs
+	public static bool DefaultSceneON  //see ApplicationInitalizationController.cs
 	{
 		get
 		{
@@ -60,7 +60,7 @@ public static class ChemAidSettings
 		}
 	}
 
-	public static bool IdleDetectionEnabled  //see IdleControl.cs
+	public static bool IdleDetectionEnabled  //see IdleController.cs
 	{
 		get
 		{
