@@ -16,8 +16,8 @@ public class ApplicationShutdownController : MonoBehaviour, IPointerClickHandler
 
             	LoadLevel ll = new LoadLevel();
                 ModalWindowInitializer.ShowMessageWithButtons("Do you want to go to Welcome Screen?\n<color=yellow>Unsaved data will be lost!</color>",
-                    new UnityAction(() => ll.LoadLvl("WelcomeScreen")),
-                    new UnityAction(DoNotQuit),
+                    () => ll.LoadLvl("WelcomeScreen"),
+                    DoNotQuit,
                     null, null);
             }
         }
@@ -39,8 +39,8 @@ public class ApplicationShutdownController : MonoBehaviour, IPointerClickHandler
     public void InitiateQuit()
     {
         ModalWindowInitializer.ShowMessageWithButtons("Do you want to shut down application?",
-            new UnityAction(ApplicationQuit),
-            new UnityAction(DoNotQuit),
+            ApplicationQuit,
+            DoNotQuit,
             null, null);
     }
     public void OnPointerClick(PointerEventData eventData)
