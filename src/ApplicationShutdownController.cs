@@ -14,9 +14,9 @@ public class ApplicationShutdownController : MonoBehaviour, IPointerClickHandler
             {
             	isQuiting = true;
 
-            	LoadLevel ll = new LoadLevel();
+            	LoadLevel loader = new LoadLevel();
                 ModalWindowInitializer.ShowMessageWithButtons("Do you want to go to Welcome Screen?\n<color=yellow>Unsaved data will be lost!</color>",
-                    () => ll.LoadLvl("WelcomeScreen"),
+                    () => loader.LoadLvl("WelcomeScreen"),
                     DoNotQuit,
                     null, null);
             }
