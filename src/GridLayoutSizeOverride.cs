@@ -18,8 +18,8 @@ public class GridLayoutSizeOverride : MonoBehaviour
 
 		// Cell size scales with the screen, e.g. a 1920-pixel width gives 1920/7.31429, about
 		// 262.5 pixels.
-		float size_x = ((float)Screen.width/size_x_offset);
-		float size_y = ((float)Screen.height/size_y_offset);
+		float size_x = Screen.width/size_x_offset;
+		float size_y = Screen.height/size_y_offset;
 
 		glg.cellSize = new Vector2(size_x, size_y);
 		glg.spacing = new Vector2(spacing_x_offset, spacing_y_offset);
