@@ -33,8 +33,7 @@ public class UtilityFunctions : MonoBehaviour
 
         using (StreamReader sr = File.OpenText(fileName))
         {
-            string s = (sr.ReadToEnd());
-            return s;
+            return sr.ReadToEnd();
         }
     }
     /// <summary>
