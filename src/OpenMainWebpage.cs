@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class OpenMainWebpage : MonoBehaviour {
 
-	string add = "https://www.studio-site.example/main";
-	string add2 = "https://www.studio-site.example/main/chemaid";
+	string mainPageUrl = "https://www.studio-site.example/main";
+	string appPageUrl = "https://www.studio-site.example/main/chemaid";
 
 	public void Open()
     {
-		UtilityFunctions.OpenURL (add);
+		UtilityFunctions.OpenURL (mainPageUrl);
     }
 
 	public void Open2()
 	{
-		UtilityFunctions.OpenURL (add2);
+		UtilityFunctions.OpenURL (appPageUrl);
 	}
 }
