@@ -8,7 +8,7 @@ public class AdvertController : MonoBehaviour
 {
     string _url;
 
-    string add { get => _url; set => _url = value; }
+    string StoredUrl { get => _url; set => _url = value; }
 
     public void Destroy()
     {
@@ -27,7 +27,7 @@ public class AdvertController : MonoBehaviour
         // An empty or null argument falls back to the stored address.
         if (url == null || url == string.Empty)
         {
-            url = add;
+            url = StoredUrl;
         }
 
         try
