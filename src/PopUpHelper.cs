@@ -108,13 +108,13 @@ public class PopUpHelper : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 	{
 		// Moves the pop-up from the hovered element toward screen centre by half its larger side,
 		// keeping it away from the edges.
-		Vector2 offset = new Vector2(Screen.width/2, Screen.height/2);
+		Vector2 screenCentre = new Vector2(Screen.width/2, Screen.height/2);
 		float sizeX = PopUp.GetComponent<RectTransform>().rect.width/2 ;
 		float sizeY = PopUp.GetComponent<RectTransform>().rect.height/2;
 
 		float fitSize = sizeX >= sizeY ? sizeX : sizeY;
 
-		Vector2 newPos = Vector2.MoveTowards(this.gameObject.transform.position, offset, fitSize);
+		Vector2 newPos = Vector2.MoveTowards(this.gameObject.transform.position, screenCentre, fitSize);
 
 		PopUp.transform.position = newPos;
 	}
