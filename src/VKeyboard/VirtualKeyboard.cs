@@ -173,9 +173,9 @@ namespace VKeyboard
         public static void HighlightCurrentPosition()
         {
             // Removes every '▁' before inserting one, so a typed '▁' would also vanish.
-            var thisChar = '▁'.ToString();
-            Input_Field.text = Input_Field.text.Replace(thisChar, string.Empty);
-            Input_Field.text = Input_Field.text.Insert(CARETPOSITION, thisChar);
+            var marker = '▁'.ToString();
+            Input_Field.text = Input_Field.text.Replace(marker, string.Empty);
+            Input_Field.text = Input_Field.text.Insert(CARETPOSITION, marker);
         }
 
         #endregion
@@ -299,10 +299,10 @@ namespace VKeyboard
 
             OnAccept();
             // Closing clears returnTypeString, so the mode is read first.
-            var toString = returnTypeString;
+            var returnsString = returnTypeString;
             // Closing fires Disabled and clears the field before the callback runs.
             CloseVirtualKeyboard();
-            if (toString)
+            if (returnsString)
                 RunThisMethodString(_returnString);
             else if (returnTypeObject)
                 RunThisMethodObject(_returnFloat, container);
