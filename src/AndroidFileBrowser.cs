@@ -39,7 +39,7 @@ public class AndroidFileBrowser : MonoBehaviour {
     public Button PrefabLabel;
 
     //Subthreads
-    protected Thread t;
+    protected Thread searchThread;
     private bool _forcedStop;
     private static List<FileInfo> foundFiles = new List<FileInfo>();
 
@@ -396,8 +396,8 @@ public class AndroidFileBrowser : MonoBehaviour {
     public void FindFile()
     {
         SearchOngoingPanel.SetActive(true);
-        t = new Thread(SearchForFile);
-        t.Start();
+        searchThread = new Thread(SearchForFile);
+        searchThread.Start();
 
         SearchOngoingPanel.SetActive(true);
 
@@ -462,7 +462,7 @@ public class AndroidFileBrowser : MonoBehaviour {
 
     IEnumerator ShowResult()
     {
-        while (t.IsAlive)
+        while (searchThread.IsAlive)
         {
             yield return new WaitForEndOfFrame();
             SearchOngoingText.text = "Files found: " + foundFiles.Count;
