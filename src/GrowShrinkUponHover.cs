@@ -3,18 +3,18 @@ using UnityEngine.EventSystems;
 
 public class GrowShrinkUponHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
-	Vector2 size;
+	Vector2 originalScale;
 	public float percentage_inrease;
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
 		// The scale before hover is remembered so exit restores it exactly.
-		size = gameObject.GetComponent<RectTransform>().localScale;
+		originalScale = gameObject.GetComponent<RectTransform>().localScale;
 		// For example, 20 makes a scale of 1 become 1.2.
-		gameObject.GetComponent<RectTransform>().localScale = size + size * percentage_inrease/100;
+		gameObject.GetComponent<RectTransform>().localScale = originalScale + originalScale * percentage_inrease/100;
 	}
     public void OnPointerExit(PointerEventData eventData)
     {
-    	gameObject.GetComponent<RectTransform>().localScale = size;
+    	gameObject.GetComponent<RectTransform>().localScale = originalScale;
     }
 }
