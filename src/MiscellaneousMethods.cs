@@ -7,10 +7,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class MiscellaneousMethods
 {
-    public static bool NullOrNone(string _string)
+    public static bool NullOrNone(string text)
     {
         // True for both null and the empty string.
-        if (_string == null || _string == string.Empty)
+        if (text == null || text == string.Empty)
             return true;
         else
             return false;
