@@ -228,17 +228,17 @@ public class AndroidFileBrowser : MonoBehaviour {
         //Apply conditional naming for files.
         if (UseConditional == ConditionalNaming.File)
         {
-            List<FileInfo> foundFiles = new List<FileInfo>();
+            List<FileInfo> matchingFiles = new List<FileInfo>();
 
             foreach (var file in _files)
             {
                 if (file.Name.Contains(NamingConditionString))
                 {
-                    foundFiles.Add(file);
+                    matchingFiles.Add(file);
                 }
             }
 
-            _files = foundFiles.ToArray();
+            _files = matchingFiles.ToArray();
         }
 
         for (int i = 0; i < _directories.Length; i++)
