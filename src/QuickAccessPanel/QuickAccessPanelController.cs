@@ -40,7 +40,7 @@ namespace QuickAccessPanel
 
         public void LoadScene(string sceneName)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
+            SceneManager.LoadScene(sceneName);
         }
 
         public delegate void EventHandler();
