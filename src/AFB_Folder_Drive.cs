@@ -8,10 +8,6 @@ public class AFB_Folder_Drive : MonoBehaviour, IPointerClickHandler
     public DirectoryInfo DirInfo;
     public AndroidFileBrowser AFBInstance;
 
-    /// <summary>
-    /// Listing the folder first lets access errors show as a message instead of leaving a
-    /// half-built view.
-    /// </summary>
     public void OnPointerClick(PointerEventData eventData)
     {
         if (AFBInstance == null)
@@ -19,18 +15,7 @@ public class AFB_Folder_Drive : MonoBehaviour, IPointerClickHandler
             return;
         }
 
-        try
-        {
-            DirInfo.GetDirectories();
-        }
-        catch (System.Exception e)
-        {
-            AFBInstance.DisplayTextmessage(e.Message);
-            return;
-        }
-
-        AFBInstance.currentDirectory = DirInfo;
-        AFBInstance.UpdateView();
+        AFBInstance.OpenDirectory(DirInfo);
     }
 }
 

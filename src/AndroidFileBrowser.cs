@@ -131,21 +131,28 @@ public class AndroidFileBrowser : MonoBehaviour {
         }
         else
         {
-            // As a folder tile does, the parent is listed first so an access error shows as a
-            // message instead of leaving an empty view.
-            try
-            {
-                currentDirectory.Parent.GetDirectories();
-            }
-            catch (Exception e)
-            {
-                DisplayTextmessage(e.Message);
-                return;
-            }
-
-            currentDirectory = currentDirectory.Parent;
-            UpdateView();
+            OpenDirectory(currentDirectory.Parent);
         }
+    }
+
+    /// <summary>
+    /// Listing the folder first lets access errors show as a message instead of leaving a
+    /// half-built view.
+    /// </summary>
+    public void OpenDirectory(DirectoryInfo directory)
+    {
+        try
+        {
+            directory.GetDirectories();
+        }
+        catch (Exception e)
+        {
+            DisplayTextmessage(e.Message);
+            return;
+        }
+
+        currentDirectory = directory;
+        UpdateView();
     }
 
     /// <summary>
@@ -204,7 +211,7 @@ public class AndroidFileBrowser : MonoBehaviour {
         ClearView();
 
         RootMessage.text = "Current directory: " + currentDirectory.Name;
-        // GetDirectories and GetFiles can throw on unreadable folders; folder tiles and Up check
+        // GetDirectories and GetFiles can throw on unreadable folders; OpenDirectory checks
         // access before setting currentDirectory.
         _directories = currentDirectory.GetDirectories();
         //Apply conditional naming for folders.
